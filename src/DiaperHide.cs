@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DiaperHide : MonoBehaviour {
+	public GameObject diaper;
+	protected bool diaperHidden = true;
+
+	/// <summary>
+	/// When hiding, the diaper's current visibility is remembered, so a diaper that was already off
+	/// stays off when shown again.
+	/// </summary>
+	public void showDiaper(bool show) {
+		if (!show)
+			this.diaperHidden = this.diaper.activeSelf;
+		this.diaper.SetActive(show && this.diaperHidden);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnableOnDraggedObject : MonoBehaviour {
+	public GameObject objectToEnable;
+
+	protected void draggedObject() {
+		this.objectToEnable.SetActive(true);
+	}
+}
