@@ -1,0 +1,6 @@
+/// <summary>
+/// Internationalization whose language can be chosen.
+/// </summary>
+public class LanguageSelector : InternationalizationBase
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the day's objectives.
+/// </summary>
+public class ObjectiveManager : MonoBehaviour
+{
+}

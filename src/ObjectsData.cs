@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The player's things: what was bought and how many, the coins, the gifts and premium.
+/// </summary>
+public class ObjectsData : BaseData
+{
+    /// <summary>
+    /// The element whose purchase makes the player premium.
+    /// </summary>
+    public const string premiumElement = "premium";
+
+    public bool premium;
+    public Dictionary<string, int> buyed = new Dictionary<string, int>();
+    public int usedCoins;
+    public int winCoins;
+    public List<string> gifts = new List<string>();
+    public bool helpCrawlDone;
+
+    /// <summary>
+    /// While set, buying does not save; the caller saves with change.
+    /// </summary>
+    [NonSerialized]
+    public bool skipUpdate;
+
+    /// <summary>
+    /// The coins won and not spent yet.
+    /// </summary>
+    public int unusedCoins
+    {
+        get { return winCoins - usedCoins; }
+    }
+
+    /// <summary>
+    /// Adds a bought element. A restored purchase is owned once again rather than added to.
+    /// </summary>
+    public void buyElement(string element, bool restoring, bool? oldPremium, bool consumable, int quantity = 1)
+    {
+        int count;
+        buyed.TryGetValue(element, out count);
+        buyed[element] = restoring || !consumable ? Math.Max(count, quantity) : count + quantity;
+        if (element == premiumElement)
+        {
+            premium = true;
+        }
+        if (!skipUpdate)
+        {
+            change();
+        }
+    }
+
+    /// <summary>
+    /// Empties what was bought and won, and saves once.
+    /// </summary>
+    public void fastReset()
+    {
+        skipUpdate = false;
+        reset();
+    }
+
+    protected override void dataStream()
+    {
+        dataBool(ref premium, "premium");
+        dataInt(ref usedCoins, "usedCoins");
+        dataInt(ref winCoins, "winCoins");
+        dataBool(ref helpCrawlDone, "helpCrawlDone");
+        string g = string.Join("\n", gifts);
+        dataString(ref g, "gifts");
+        gifts = g.Length == 0 ? new List<string>() : g.Split('\n').ToList();
+        string keys = string.Join("\n", buyed.Keys);
+        int[] counts = buyed.Values.ToArray();
+        dataString(ref keys, "buyed");
+        dataIntArray(ref counts, "buyedCounts");
+        var names = keys.Length == 0 ? new string[0] : keys.Split('\n');
+        buyed = new Dictionary<string, int>();
+        for (int i = 0; i < names.Length && i < counts.Length; i++)
+        {
+            buyed[names[i]] = counts[i];
+        }
+    }
+}
