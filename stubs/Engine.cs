@@ -22,6 +22,10 @@ namespace UnityEngine
         internal static string ActiveSceneName = "";
         /// <summary>Called once per fixed step, after FixedUpdate; the physics stand-in hooks in here.</summary>
         internal static event Action PhysicsStep;
+        /// <summary>Called each frame after Update; animation, audio and rendering stand-ins advance here.</summary>
+        internal static event Action AfterUpdate;
+        /// <summary>Called by Reset; stand-ins with static state clear it here.</summary>
+        internal static event Action ResetStatics;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -46,6 +50,7 @@ namespace UnityEngine
                 Guard(() => { if (PhysicsStep != null) PhysicsStep(); });
             }
             foreach (var b in Live()) if (b.started) Call(b, "Update");
+            Guard(() => { if (AfterUpdate != null) AfterUpdate(); });
             Guard(RunInvokes);
             Guard(() => RunCoroutines(false));
             foreach (var b in Live()) if (b.started) Call(b, "LateUpdate");
@@ -84,6 +89,7 @@ namespace UnityEngine
             QualitySettings.Reset();
             Application.Reset();
             Camera.ResetMain();
+            if (ResetStatics != null) ResetStatics();
         }
 
         /// <summary>Makes a prefab: a GameObject kept out of the scene, to fill and hand to Resources or Instantiate.</summary>
