@@ -1,7 +1,10 @@
 // Stand-in for the UTNotifications plug-in (namespace UTNotifications): the Manager keeps the
-// scheduled local notifications in a list that can be read; nothing is shown on a device.
+// scheduled local notifications in a list that can be read; nothing is shown on a device. Settings
+// says push notifications are off; SampleUtils names objects by their path.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
 
 namespace UTNotifications
 {
@@ -18,6 +21,9 @@ namespace UTNotifications
     {
         static Manager instance;
         public static Manager Instance { get { return instance ?? (instance = new Manager()); } }
+
+        [ModuleInitializer]
+        internal static void Hook() { Engine.ResetStatics += () => { instance = null; Settings.instance = null; }; }
 
         bool enabled = true;
         public bool Initialized { get; private set; }
@@ -37,5 +43,25 @@ namespace UTNotifications
         }
         public bool NotificationsEnabled() { return enabled; }
         public void SetNotificationsEnabled(bool value) { enabled = value; }
+    }
+
+    /// <summary>The plug-in's settings asset; no push service is set up unless the host turns one on.</summary>
+    public class Settings : ScriptableObject
+    {
+        internal static Settings instance;
+        public static Settings Instance { get { return instance ?? (instance = CreateInstance<Settings>()); } }
+        public bool PushNotificationsEnabledFirebase { get; set; }
+        public bool PushNotificationsEnabledAmazon { get; set; }
+    }
+
+    public static class SampleUtils
+    {
+        /// <summary>The object's path from its root, e.g. "Canvas/Panel/Toggle", used as a PlayerPrefs key.</summary>
+        public static string UniqueName(Transform transform)
+        {
+            var name = transform.name;
+            for (var t = transform.parent; t != null; t = t.parent) name = t.name + "/" + name;
+            return name;
+        }
     }
 }
