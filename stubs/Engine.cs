@@ -24,6 +24,8 @@ namespace UnityEngine
         internal static event Action PhysicsStep;
         /// <summary>Called each frame after Update; animation, audio and rendering stand-ins advance here.</summary>
         internal static event Action AfterUpdate;
+        /// <summary>Called each frame after LateUpdate, before end-of-frame coroutines; the UI stand-in updates canvases here.</summary>
+        internal static event Action WillRenderCanvases;
         /// <summary>Called by Reset; stand-ins with static state clear it here.</summary>
         internal static event Action ResetStatics;
 
@@ -54,6 +56,7 @@ namespace UnityEngine
             Guard(RunInvokes);
             Guard(() => RunCoroutines(false));
             foreach (var b in Live()) if (b.started) Call(b, "LateUpdate");
+            Guard(() => { if (WillRenderCanvases != null) WillRenderCanvases(); });
             Guard(() => RunCoroutines(true));
             Guard(RunDestroys);
             Guard(RunLoads);
