@@ -56,7 +56,7 @@ public static class Game
         Prefab<LanguageSelector>("internationalization");
         Prefab<PlayGames>("playGames");
         Prefab<Shop>("shop").objectsDataString = "objects";
-        Engine.Resources["TouchManager"] = Engine.Prefab("TouchManager");
+        Prefab<InputDispatcher>("TouchManager");
         var input = Prefab<InputManager>("input");
         input.dispatcher = input.gameObject.AddComponent<InputDispatcher>();
 

@@ -1,14 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// A bar button that is dragged out of its bar.
+/// A button of a bar: a tap clicks it, a drag on it drags the bar.
 /// </summary>
-public class ButtonDragInput : MonoBehaviour
+public class ButtonDragInput : ButtonInput, DragGesture.IDragGesture
 {
-    public bool selected;
-
-    public void unselect()
+    public void drag(DragGesture.DragInfo info)
     {
-        selected = false;
+        var bar = GetComponentInParent<BarDragInfo>();
+        if (bar != null)
+        {
+            ((DragGesture.IDragGesture)bar).drag(info);
+        }
     }
 }

@@ -1,0 +1,36 @@
+using TouchGesture;
+using UnityEngine;
+
+/// <summary>
+/// A button: a tap clicks it once, until it is unselected, and tells the objects above it with
+/// ButtonClicked.
+/// </summary>
+public class ButtonInput : InputController, ITouchGesture
+{
+    public bool clicked;
+
+    public void act()
+    {
+        if (clicked)
+        {
+            return;
+        }
+        clicked = true;
+        var button = GetComponent<MyButton>();
+        if (button != null)
+        {
+            button.pressIcon();
+        }
+        SendMessageUpwards("ButtonClicked", gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+
+    public void unselect()
+    {
+        clicked = false;
+        var button = GetComponent<MyButton>();
+        if (button != null)
+        {
+            button.pressIcon(false);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class InputTests : GameTest
+{
+    static readonly Vector2 center = new Vector2(640, 360);
+
+    /// <summary>A PushableGUI button loading the room, in the middle of the screen.</summary>
+    static void Button(SwapScene scene)
+    {
+        var g = Game.Child("Play", scene.transform);
+        g.SetActive(false);
+        g.transform.position = new Vector3(0.5f, 0.5f, 1);
+        g.transform.localScale = new Vector3(0, 0, 1);
+        g.AddComponent<GUITexture>().pixelInset = new Rect(-50, -50, 100, 100);
+        g.AddComponent<InputObject>();
+        g.AddComponent<PushableGUI>();
+        g.AddComponent<LoadScene>().sceneName = Game.RoomScene;
+        g.SetActive(true);
+    }
+
+    static void Touch(Vector2 position, TouchPhase phase)
+    {
+        Engine.SetTouches(new Touch(0, position, phase));
+        Engine.Frame();
+    }
+
+    [Fact]
+    public void TapOnButtonLoadsItsScene()
+    {
+        StartGame();
+        Button(MySceneManager.getCurrent());
+        Touch(center, TouchPhase.Began);
+        Touch(center, TouchPhase.Ended);
+        Engine.SetTouches();
+        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Game.RoomScene, 3);
+    }
+
+    [Fact]
+    public void DragEndingOutsideDoesNotSelect()
+    {
+        StartGame();
+        Button(MySceneManager.getCurrent());
+        Touch(center, TouchPhase.Began);
+        Touch(center + new Vector2(30, 0), TouchPhase.Moved);
+        Touch(center + new Vector2(300, 0), TouchPhase.Moved);
+        Touch(center + new Vector2(300, 0), TouchPhase.Ended);
+        Engine.SetTouches();
+        Engine.Run(3);
+        Assert.Equal(Game.FirstScene, MySceneManager.getCurrent().sceneName);
+    }
+
+    [Fact]
+    public void EscapeGoesBackToBackableObject()
+    {
+        StartGame();
+        var scene = MySceneManager.getCurrent();
+        var panel = Game.Child("Panel", scene.transform).AddComponent<BackableObject>();
+        var back = Game.Child("Back", scene.transform);
+        back.AddComponent<Button>().onClick.AddListener(() => BackStack.getBackStack().goBack());
+        back.AddComponent<TriggerButtonWithKey>();
+        Engine.Frame();
+        Assert.True(panel.enabled);
+
+        Engine.SetKey(KeyCode.Escape, true);
+        Engine.Frame();
+        Assert.False(panel.enabled);
+        Assert.False(panel.back());
+    }
+
+    [Fact]
+    public void InputManagerSwitchesProfiles()
+    {
+        var g = new GameObject("input");
+        g.SetActive(false);
+        var room = new GameObject("room").AddComponent<InputObject>();
+        var game = new GameObject("game").AddComponent<InputObject>();
+        game.enabled = false;
+        var left = new GameObject("left").AddComponent<BarDragInfo>();
+        var right = new GameObject("right").AddComponent<BarDragInfo>();
+        var manager = g.AddComponent<InputManager>();
+        var standard = g.AddComponent<InputProfile>();
+        standard.behavioursToEnable = new MonoBehaviour[] { room };
+        var minigame = g.AddComponent<InputProfile>();
+        minigame.profileType = InputManager.Type.Minigame;
+        minigame.behavioursToEnable = new MonoBehaviour[] { game };
+        minigame.behavioursToDisable = new MonoBehaviour[] { room };
+        foreach (var p in new[] { standard, minigame }) { p.barLeft = left; p.barRight = right; }
+        g.SetActive(true);
+        Engine.Frame();
+
+        manager.addToStack(InputManager.Type.Standard);
+        manager.addToStack(InputManager.Type.Minigame);
+        Assert.True(game.enabled);
+        Assert.False(room.enabled);
+
+        manager.removeLast();
+        Assert.False(game.enabled);
+        Assert.True(room.enabled);
+    }
+}
