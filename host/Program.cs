@@ -53,7 +53,8 @@ public static class Game
 
         Prefab<BackStack>("backStack");
         Prefab<Destroyer>("destroyer");
-        Prefab<LanguageSelector>("internationalization");
+        Prefab<LanguageSelector>("internationalization").texts = new TextAsset(System.IO.File.ReadAllText(
+            System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "translations.txt")));
         Prefab<PlayGames>("playGames");
         Prefab<Shop>("shop").objectsDataString = "objects";
         Prefab<InputDispatcher>("TouchManager");

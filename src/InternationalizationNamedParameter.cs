@@ -20,4 +20,16 @@ public static class InternationalizationNamedParameter
         string v;
         return values.TryGetValue(name, out v) ? v : null;
     }
+
+    /// <summary>
+    /// The text with each {name} of a value set here replaced by that value.
+    /// </summary>
+    public static string fill(string text)
+    {
+        foreach (var v in values)
+        {
+            text = text.Replace("{" + v.Key + "}", v.Value);
+        }
+        return text;
+    }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's runtime services (UnityEngine: Time, Debug, PlayerPrefs kept in a file,
-// Application, Screen, QualitySettings, Resources) and UnityEngine.SceneManagement over Engine.
+// Application, Screen, QualitySettings, Resources, TextAsset) and UnityEngine.SceneManagement over Engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -169,6 +169,13 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    /// <summary>A text file among the assets.</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; private set; }
     }
 
     public class ShaderVariantCollection : Object
