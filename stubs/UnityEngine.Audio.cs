@@ -57,7 +57,9 @@ namespace UnityEngine
         float position, delay;
         AudioClip playingClip;
 
-        public bool isPlaying { get { return playing && isActiveAndEnabled; } }
+        public bool isPlaying { get { Wake(); return playing && isActiveAndEnabled; } }
+        /// <summary>playOnAwake: plays as the source becomes active and enabled, so a script's Start already sees it playing.</summary>
+        void Wake() { if (!wasActive && playOnAwake && clip != null && isActiveAndEnabled) Play(); }
         /// <summary>Playback position in seconds.</summary>
         public float time { get { return position; } set { position = value; seeked = true; } }
         public int timeSamples
@@ -85,7 +87,7 @@ namespace UnityEngine
             if (destroyed) return;
             bool active = isActiveAndEnabled;
             if (!active) { if (playing) Stop(); wasActive = false; return; }
-            if (!wasActive && playOnAwake && clip != null) Play();
+            Wake();
             wasActive = true;
             if (!playing) return;
             if (clip != playingClip) { Stop(); return; }
