@@ -1,6 +1,7 @@
 // Stand-in for the UTNotifications plug-in (namespace UTNotifications): the Manager keeps the
-// scheduled local notifications in a list that can be read; nothing is shown on a device. Settings
-// says push notifications are off; SampleUtils names objects by their path.
+// scheduled local notifications in a list that can be read and its on/off switch in PlayerPrefs;
+// nothing is shown on a device. Settings says push notifications are off; SampleUtils names objects
+// by their path.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -25,7 +26,6 @@ namespace UTNotifications
         [ModuleInitializer]
         internal static void Hook() { Engine.ResetStatics += () => { instance = null; Settings.instance = null; }; }
 
-        bool enabled = true;
         public bool Initialized { get; private set; }
         /// <summary>What is scheduled now, one entry per id.</summary>
         public readonly List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
@@ -41,8 +41,9 @@ namespace UTNotifications
             Scheduled.RemoveAll(n => n.id == id);
             Scheduled.Add(new ScheduledNotification { triggerDateTime = triggerDateTime, intervalSeconds = intervalSeconds, title = title, text = text, id = id, userData = userData, profile = notificationProfile });
         }
-        public bool NotificationsEnabled() { return enabled; }
-        public void SetNotificationsEnabled(bool value) { enabled = value; }
+        /// <summary>The switch is a device setting: it is kept with the app's saved values, across launches.</summary>
+        public bool NotificationsEnabled() { return PlayerPrefs.GetInt("UTNotifications.enabled", 1) != 0; }
+        public void SetNotificationsEnabled(bool value) { PlayerPrefs.SetInt("UTNotifications.enabled", value ? 1 : 0); }
     }
 
     /// <summary>The plug-in's settings asset; no push service is set up unless the host turns one on.</summary>

@@ -150,7 +150,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra", "Shadows Off", "No Shadows" };
+        public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra", "Shadows Off", "No Shadows", "Room" };
         static int level = 2;
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
         public static int GetQualityLevel() { return level; }
