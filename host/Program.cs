@@ -48,6 +48,7 @@ public static class Game
         {
             "game", "GameData", "playGames", "PlayGames+PlayGamesData", "baby", "BabyData",
             "objects", "ObjectsData", "babyStatus", "BabyStatusData", "social", "Social+SocialData",
+            "room", "RoomData", "objectives", "ObjectiveManager+ObjectiveData", "dressed", "CharacterManageDresses+DressingData",
         }.Pairs())
             data.entries.Add(new Data.Entry { name = e.Key, type = e.Value });
 

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -5,4 +6,14 @@ using UnityEngine;
 /// </summary>
 public class ObjectiveManager : MonoBehaviour
 {
+    /// <summary>
+    /// The saved progress of the objectives; a new game resets it.
+    /// </summary>
+    [Serializable]
+    public class ObjectiveData : BaseData
+    {
+        protected override void dataStream()
+        {
+        }
+    }
 }

@@ -41,7 +41,7 @@ public class SetupNewAccount : MonoBehaviour, IBackStack
         {
             fadeCanvas = GetComponent<FadeCanvas>();
         }
-        fadeCanvas.Fade();
+        fadeCanvas.Fade(true);
     }
 
     void OnDisable()
@@ -51,9 +51,10 @@ public class SetupNewAccount : MonoBehaviour, IBackStack
             fadeCanvas = GetComponent<FadeCanvas>();
         }
         // The canvas is hidden only after the fade-out finishes.
+        var shown = canvases[current];
         fadeCanvas.Fade(false, () =>
         {
-            canvases[current].enabled = false;
+            shown.enabled = false;
         });
         current = 0;
         // goneBack prevents popping the back stack twice when back() caused this disable.
