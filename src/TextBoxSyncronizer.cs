@@ -1,16 +1,15 @@
-using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Copies its text into a text box, as when the selectable text it belongs to is chosen.
+/// Carries the text typed in one box over to another, as when the chosen option swaps the box shown.
 /// </summary>
-[RequireComponent(typeof(TMP_Text))]
 public class TextBoxSyncronizer : MonoBehaviour
 {
-    public TMP_Text textBox;
+    public TextBox from;
+    public TextBox to;
 
     public void syncronize()
     {
-        textBox.text = GetComponent<TMP_Text>().text;
+        to.text = from.text;
     }
 }

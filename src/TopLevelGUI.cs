@@ -1,10 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The GUI above the others; activeText is the text it holds active, let go when a text changes
-/// state.
+/// The GUI over the scene's texts: the text box being edited, if any.
 /// </summary>
 public class TopLevelGUI : MonoBehaviour
 {
-    public SelectableText activeText;
+    public TextBox activeText;
 }
