@@ -54,7 +54,7 @@ public static class Game
         Prefab<BackStack>("backStack");
         Prefab<Destroyer>("destroyer");
         Prefab<LanguageSelector>("internationalization");
-        Prefab<PlayGames>("playGames");
+        Prefab<PlayGames>("playGames").clientIdGold = "local-client";
         Prefab<Shop>("shop").objectsDataString = "objects";
         Prefab<InputDispatcher>("TouchManager");
         var input = Prefab<InputManager>("input");

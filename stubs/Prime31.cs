@@ -112,6 +112,19 @@ namespace Prime31
         internal static void SubmitFailed(string id, string e) { submitScoreFailedEvent?.Invoke(id, e); }
         internal static void LoadSucceeded(List<GPGScore> s) { loadScoresSucceededEvent?.Invoke(s); }
         internal static void LoadFailed(string id, string e) { loadScoresFailedEvent?.Invoke(id, e); }
+
+        /// <summary>Engine.Reset drops the handlers of the objects it destroyed and forgets the scores and sign-in.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Hook()
+        {
+            UnityEngine.Engine.ResetStatics += () =>
+            {
+                authenticationSucceededEvent = authenticationFailedEvent = null;
+                submitScoreSucceededEvent = null; submitScoreFailedEvent = null;
+                loadScoresSucceededEvent = null; loadScoresFailedEvent = null;
+                PlayGameServices.resetForTest();
+            };
+        }
     }
 
     public static class PlayGameServices
@@ -128,6 +141,13 @@ namespace Prime31
 
         /// <summary>Test-only: another player's score on a board.</summary>
         public static void addScoreForTest(string leaderboardId, string id, string name, long score) { post(leaderboardId, id, name, score); }
+        /// <summary>Test-only: a player's score on a board, -1 when none was posted.</summary>
+        public static long scoreForTest(string leaderboardId, string id)
+        {
+            Dictionary<string, KeyValuePair<string, long>> board;
+            KeyValuePair<string, long> s;
+            return boards.TryGetValue(leaderboardId, out board) && board.TryGetValue(id, out s) ? s.Value : -1;
+        }
         public static void resetForTest() { signedIn = signedInBefore = signInFails = false; boards.Clear(); playerId = "local-player"; playerName = "Player"; }
 
         public static bool isSignedIn() { return signedIn; }
