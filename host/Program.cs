@@ -56,7 +56,7 @@ public static class Game
         Prefab<Destroyer>("destroyer");
         Prefab<LanguageSelector>("internationalization").texts = new TextAsset(System.IO.File.ReadAllText(
             System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "translations.txt")));
-        Prefab<PlayGames>("playGames");
+        Prefab<PlayGames>("playGames").clientIdGold = "local-client";
         Prefab<Shop>("shop").objectsDataString = "objects";
         Prefab<InputDispatcher>("TouchManager");
         var input = Prefab<InputManager>("input");
