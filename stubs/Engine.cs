@@ -471,7 +471,8 @@ namespace UnityEngine
                 foreach (var x in all)
                     foreach (var c in x.components.ToArray()) DestroyComponent(c, wasActive);
                 foreach (var x in all) { x.destroyed = true; objects.Remove(x); }
-                if (g.transform.parentTransform != null) g.transform.parentTransform.children.Remove(g.transform);
+                var parent = g.transform.parentTransform;
+                if (parent != null) { parent.children.Remove(g.transform); Transform.ChildrenChanged(parent); }
                 return;
             }
             var comp = o as Component;
@@ -612,6 +613,7 @@ namespace UnityEngine
             if (position != null) rt.position = position.Value;
             if (rotation != null) rt.rotation = rotation.Value;
             ActiveChanged(root, false);
+            Transform.ChildrenChanged(parent);
             return original is GameObject ? root : (Object)map[original];
         }
 
