@@ -113,10 +113,10 @@ public class Bar : HorizontalOrVerticalLayoutGroup, IBeginDragHandler, IDragHand
 
     protected IEnumerator Animate()
     {
-        // Releasing past halfway opens the bar, otherwise it closes. The speed is at least
-        // minimumSpeed, so the animation always finishes.
+        // Releasing past halfway opens the bar, otherwise it closes, at the drag's speed in either
+        // direction; the speed is at least minimumSpeed, so the animation always finishes.
         bool expand = Expansion > .5f;
-        speed = Mathf.Max(speed, minimumSpeed);
+        speed = Mathf.Max(Mathf.Abs(speed), minimumSpeed);
         while((expand ? Expansion < 1 : Expansion > 0))
         {
             yield return null;
