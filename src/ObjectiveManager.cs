@@ -5,4 +5,11 @@ using UnityEngine;
 /// </summary>
 public class ObjectiveManager : MonoBehaviour
 {
+    /// <summary>
+    /// Puts the days the objectives still have into the named parameters of the texts, as the
+    /// viewer asks when it opens. The manager holds no objectives yet, so there is nothing to put.
+    /// </summary>
+    public void pubblicateMissingDays()
+    {
+    }
 }
