@@ -50,6 +50,10 @@ public class IllnessObjective : Objective {
 		}
 	}
 
+	public override int missingDays() {
+		return this.daysToIllness;
+	}
+
 	public override bool inactive() {
 		return base.inactive() || this.daysToIllness != 0;
 	}

@@ -71,6 +71,13 @@ public class Objective : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The days until it is one of the day's objectives: 0 today, -1 when not known.
+	/// </summary>
+	public virtual int missingDays() {
+		return this.inactive() ? -1 : 0;
+	}
+
+	/// <summary>
 	/// Called by the manager when a new day begins, after the day's values are cleared.
 	/// </summary>
 	public virtual void newDay() {

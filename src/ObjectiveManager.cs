@@ -108,16 +108,28 @@ public class ObjectiveManager : MonoBehaviour
     }
 
     /// <summary>
-    /// When the saved day is not today, the days missed are over: the values start again, the
-    /// dynamic objectives are picked anew and each objective sets up its new day; then it saves.
+    /// Brings the objectives to today and puts the days each one still misses into the named
+    /// parameter of its name, for the texts of the viewer that asks when it opens.
     /// </summary>
     public void pubblicateMissingDays()
     {
         var d = data;
-        if (d.day == DateTime.Today)
+        if (d.day != DateTime.Today)
         {
-            return;
+            newDay(d);
         }
+        foreach (var o in objectives.Values)
+        {
+            InternationalizationNamedParameter.setupValue(o.objectiveName, o.missingDays().ToString());
+        }
+    }
+
+    /// <summary>
+    /// The days missed are over: the values start again, the dynamic objectives are picked anew
+    /// and each objective sets up its new day; then it saves.
+    /// </summary>
+    protected void newDay(ObjectiveData d)
+    {
         d.day = DateTime.Today;
         d.values.Clear();
         d.dynamicObjectives.Clear();
