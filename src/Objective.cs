@@ -39,6 +39,14 @@ public class Objective : MonoBehaviour {
 		set { this.manager.setValue(this, "extraParam", value); }
 	}
 
+	/// <summary>
+	/// What it gives for being done has been given.
+	/// </summary>
+	public bool posted {
+		get { return this.manager.getValue(this, "posted") != 0; }
+		set { this.manager.setValue(this, "posted", value ? 1 : 0); }
+	}
+
 	public bool failed {
 		get { return !this.done && !this.inactive() && this.hour >= this.endingHour; }
 	}

@@ -139,4 +139,119 @@ public class ObjectiveTests : GameTest
         g.SetActive(true);
         Assert.Equal(new[] { true, false }, got);
     }
+
+    static void Touch(params Vector2[] path)
+    {
+        for (int i = 0; i < path.Length; i++)
+        {
+            Engine.SetTouches(new Touch(0, path[i], i == 0 ? TouchPhase.Began : i == path.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved));
+            Engine.Frame();
+        }
+        Engine.SetTouches();
+        Engine.Run(0.3f);
+    }
+
+    [Fact]
+    public void ClosingTheDiaperScreenOnTheCleanDiaperMarksTheObjectiveDone()
+    {
+        StartGame();
+        var scene = MySceneManager.getCurrent();
+        var m = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        var diaper = Add<ObjectiveDiaper>(m, "diaper");
+        var camera = Game.Child("Camera", scene.transform);
+        camera.tag = "MainCamera";
+        var g = Game.Child("Diapers", m.transform);
+        g.SetActive(false);
+        g.transform.position = new Vector3(0.1f, 0.1f, 0);
+        g.transform.localScale = new Vector3(0, 0, 1);
+        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
+        g.AddComponent<InputObject>();
+        g.AddComponent<MyButton>();
+        g.AddComponent<ButtonInput>();
+        g.AddComponent<ObjectViewerInput>();
+        var list = g.AddComponent<ReorderableListBoxCollider>();
+        foreach (var n in new[] { "dirty", "clean" })
+        {
+            var item = Game.Child(n, scene.transform);
+            item.SetActive(false);
+            list.list.Add(item.AddComponent<BoxCollider>());
+            item.AddComponent<ObjectViewerInfo>().index = n;
+        }
+        var viewer = g.AddComponent<ObjectViewer>();
+        viewer.expansionCamera = camera.AddComponent<Camera>();
+        viewer.expansionTime = 0.2f;
+        var config = g.AddComponent<DiaperConfigurator>();
+        config.enabled = false;
+        config.objectives = new[] { diaper };
+        viewer.enable = new MonoBehaviour[] { config };
+        g.SetActive(true);
+        Engine.Frame();
+        Vector2 corner = new Vector2(128, 72), center = new Vector2(640, 360);
+
+        Touch(corner, corner);
+        Assert.True(viewer.expanded && g.GetComponent<ObjectViewerInput>().swipeEnabled);
+        Assert.Equal(0, viewer.centralObject);
+        Touch(center, center);
+        Assert.False(viewer.expanded || diaper.done);
+
+        var input = g.GetComponent<ObjectViewerInput>();
+        input.enabled = true; // as its button does when it is active again
+        Touch(corner, corner);
+        Touch(center, center - new Vector2(300, 0));
+        Assert.Equal(1, viewer.centralObject);
+        Touch(center, center);
+        Assert.True(diaper.done && !diaper.inTime);
+        Assert.Equal(1, Saved().values["diaper.done"]);
+
+        input.enabled = true;
+        Touch(corner, corner);
+        Assert.Equal(1, viewer.centralObject);
+        Assert.False(input.swipeEnabled || viewer.showOtherObjects);
+    }
+
+    [Fact]
+    public void ShowerPostsTheRewardOfADoneObjectiveOnce()
+    {
+        var prefab = Engine.Prefab("notice");
+        var proxy = prefab.AddComponent<ObjectiveShowerProxy>();
+        prefab.AddComponent<Animator>();
+        proxy.icon = Game.Child("icon", prefab.transform).AddComponent<MeshRenderer>();
+        proxy.icon.sharedMaterial = new Material((Shader)null);
+        proxy.coinsElement = Game.Child("coinsElement", prefab.transform);
+        proxy.coins = Game.Child("coins", proxy.coinsElement.transform).AddComponent<MeshRenderer>();
+        proxy.points = Game.Child("points", prefab.transform).AddComponent<MeshRenderer>();
+        proxy.coins.gameObject.AddComponent<TextMesh>();
+        proxy.points.gameObject.AddComponent<TextMesh>();
+        (proxy.coinsPos = Game.Child("coinsPos", prefab.transform).transform).position = new Vector3(5, 0, 0);
+        proxy.pointsPos = Game.Child("pointsPos", prefab.transform).transform;
+        ObjectiveShower shower = null;
+        var m = Room(r =>
+        {
+            shower = Add<Objective>(r, "talk").gameObject.AddComponent<ObjectiveShower>();
+            shower.proxyPrefab = proxy;
+            shower.coins = 3;
+            shower.points = 7;
+        });
+        m.objectives["talk"].tryDone();
+        Engine.Frame();
+        var shown = UnityEngine.Object.FindObjectOfType<ObjectiveShowerProxy>();
+        Assert.Equal("3", shown.coins.GetComponent<TextMesh>().text);
+        shown.ActionSelected();
+        Assert.False(shown.GetComponent<Animator>().GetBool("End"));
+
+        shown.animationEnded();
+        shown.ActionSelected();
+        Assert.True(shown.GetComponent<Animator>().GetBool("End"));
+        shown.position = 1;
+        Engine.Frame();
+        Assert.Equal(new Vector3(5, 0, 0), shown.coins.transform.position);
+        shown.posted();
+        shown.endAnimationEnded();
+        Engine.Run(0.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ObjectiveShowerProxy>());
+        var data = m.GetComponentInParent<SwapScene>().data;
+        Assert.Equal(3, ((ObjectsData)data["objects"].data).unusedCoins);
+        Assert.Equal(7, ((BabyStatusData)data["babyStatus"].data).parentPoints);
+        Assert.Equal(1, Saved().values["talk.posted"]);
+    }
 }
