@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -7,13 +9,20 @@ using UnityEngine;
 public class CharacterManageDresses : MonoBehaviour
 {
     /// <summary>
-    /// The clothes the baby wears; a new game resets them.
+    /// The clothes the baby wears, by their ids among the dress references; a new game resets them.
     /// </summary>
     [Serializable]
     public class DressingData : BaseData
     {
+        public List<string> dresses = new List<string>();
+
+        public List<string> Dresses { get { return dresses; } }
+
         protected override void dataStream()
         {
+            string d = string.Join("\n", dresses);
+            dataString(ref d, "dresses");
+            dresses = d.Length == 0 ? new List<string>() : d.Split('\n').ToList();
         }
     }
 }

@@ -264,6 +264,8 @@ namespace UnityEngine
             pending = s; pendingTime = normalizedTime; hasPending = true;
         }
         public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName); }
+        /// <summary>Evaluates the animator now by deltaTime (0: takes a pending Play or transition at once).</summary>
+        public void Update(float deltaTime) { Step(deltaTime); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
