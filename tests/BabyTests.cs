@@ -189,7 +189,6 @@ public class BabyTests : GameTest
                 icon.checkedObject = Game.Child("check", g.transform);
                 icon.infos = new[] { Game.Child("info", g.transform).AddComponent<ObjectViewerInfo>() };
                 icon.infos[0].hairNumber = hair;
-                icon.infos[0].buyed = true;
                 return icon;
             }).ToArray();
         });
