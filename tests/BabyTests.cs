@@ -140,10 +140,12 @@ public class BabyTests : GameTest
         var baby = Room(c =>
         {
             var g = Game.Child("Dress", c);
-            g.AddComponent<Objective>();
+            g.AddComponent<ObjectiveManager>();
             dress = g.AddComponent<DressBaby>();
-            dress.washObjective = g.GetComponent<Objective>();
-            dress.illnessObjective = g.AddComponent<IllnessObjective>();
+            dress.washObjective = Game.Child("Wash", g.transform).AddComponent<Objective>();
+            dress.washObjective.objectiveName = "wash";
+            dress.illnessObjective = Game.Child("Illness", g.transform).AddComponent<IllnessObjective>();
+            dress.illnessObjective.objectiveName = "illness";
             dress.playAnimation = g.AddComponent<PlayAnimation>();
             dress.fadeCamera = c.parent.Find("Fade").GetComponent<FullscreenFade>();
             dress.target = Game.Child("Table", c).transform;
@@ -155,6 +157,7 @@ public class BabyTests : GameTest
             dress.objectsToEnable[0].SetActive(false);
         });
         var character = baby.GetComponent<Character>();
+        dress.washObjective.done = true;
         dress.playAnimation.act();
         Engine.Run(dress.fadeTime * 2 + 0.5f);
         Assert.Same(dress.target, dress.child.parent);
