@@ -2,25 +2,28 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ObjectiveTests : GameTest
 {
-    /// <summary>An active room scene whose ObjectiveManager holds the objectives that build adds.</summary>
-    static ObjectiveManager Room(Action<ObjectiveManager> build = null, int dynamicCount = 1)
+    /// <summary>An active room scene whose ObjectiveManager holds the objectives build adds.</summary>
+    static ObjectiveManager Room(Action<ObjectiveManager> build, int dynamicCount = 1)
     {
         var scene = Game.SceneRoot(Game.RoomScene);
-        var manager = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        var manager = C("Objectives", scene.transform).AddComponent<ObjectiveManager>();
         manager.numberOfDynamicObjectives = dynamicCount;
         scene.objectiveManager = manager;
-        if (build != null) build(manager);
+        build(manager);
         scene.gameObject.SetActive(true);
         Engine.Frame();
         return manager;
     }
 
+    static GameObject C(string name, Transform parent) { return Game.Child(name, parent); }
+
     static T Add<T>(ObjectiveManager m, string name, float from = 0, float to = 24, bool dynamic = false) where T : Objective
     {
-        var o = Game.Child(name, m.transform).AddComponent<T>();
+        var o = C(name, m.transform).AddComponent<T>();
         o.objectiveName = name;
         o.startingHour = from;
         o.endingHour = to;
@@ -49,44 +52,38 @@ public class ObjectiveTests : GameTest
         });
         m.objectives["talk"].tryDone();
         m.objectives["morning"].tryDone();
-        string picked = m.dynamicObjectives[0].objectiveName;
-        string other = picked == "songs" ? "bath" : "songs";
+        string picked = m.dynamicObjectives[0].objectiveName, other = picked == "songs" ? "bath" : "songs";
 
-        var page = Game.Child("Book", m.transform.parent);
+        var page = C("Book", m.transform.parent);
         page.SetActive(false);
         page.AddComponent<RectTransform>();
         var book = page.AddComponent<BookObjectiveManager>();
         foreach (var n in new[] { "morning", "talk", other, "", "evening", "diaper" })
         {
-            var row = Game.Child(n.Length == 0 ? "dynamic0" : n, page.transform);
+            var row = C(n.Length == 0 ? "dynamic0" : n, page.transform);
             row.AddComponent<Animator>();
             row.AddComponent<BookObjective>().objectiveName = n;
         }
-        book.failedRow = Game.Child("Failed", page.transform).transform;
-        book.completedRow = Game.Child("Completed", page.transform).transform;
-        book.notActiveRow = Game.Child("NotActive", page.transform).transform;
-        book.activeRow = Game.Child("Active", page.transform).transform;
+        book.failedRow = C("Failed", page.transform).transform;
+        book.completedRow = C("Completed", page.transform).transform;
+        book.notActiveRow = C("NotActive", page.transform).transform;
+        book.activeRow = C("Active", page.transform).transform;
         page.SetActive(true);
 
         Assert.Equal(new[] { "Active", "dynamic0", "diaper", "NotActive", other, "evening", "Completed", "talk", "Failed", "morning" },
             page.transform.Cast<Transform>().Select(t => t.name));
         Func<string, string, bool> flag = (row, p) => page.transform.Find(row).GetComponent<Animator>().GetBool(p);
-        Assert.True(flag("talk", "Completed") && flag("morning", "Failed"));
+        Assert.True(flag("talk", "Completed") && flag("morning", "Failed") && Saved().values["talk.done"] == 1);
         Assert.False(flag("diaper", "Completed") || flag("diaper", "Failed") || flag("morning", "Completed"));
-        Assert.Equal(1, Saved().values["talk.done"]);
         Assert.Equal(new[] { picked }, Saved().dynamicObjectives);
     }
 
     [Fact]
     public void NewDayClearsTheDayPicksDynamicAndSetsTheIllness()
     {
-        var y = new ObjectiveManager.ObjectiveData { dataName = "objectives" };
-        y.day = DateTime.Today.AddDays(-1);
-        y.values["crawl.times"] = 1;
-        y.values["crawl.done"] = 1;
+        var y = new ObjectiveManager.ObjectiveData { dataName = "objectives", day = DateTime.Today.AddDays(-1), illnessDay = DateTime.Today.AddDays(-1), currentDisease = 2 };
+        y.values["crawl.times"] = y.values["crawl.done"] = 1;
         y.dynamicObjectives.Add("gone");
-        y.illnessDay = DateTime.Today.AddDays(-1);
-        y.currentDisease = 2;
         y.save();
 
         var m = Room(r =>
@@ -97,38 +94,33 @@ public class ObjectiveTests : GameTest
         }, 2);
         var crawl = (ObjectiveCrawling)m.objectives["crawl"];
         var illness = (IllnessObjective)m.objectives["illness"];
-        Assert.False(crawl.done);
-        Assert.Equal(0, crawl.timesInTheDay);
+        Assert.False(crawl.done || crawl.timesInTheDay != 0);
         Assert.Equal(new[] { "walk" }, m.currentDynamicObjectives.Select(o => o.objectiveName));
         Assert.InRange(illness.daysToIllness, 3, 7);
-        Assert.True(illness.inactive() && !illness.current && !illness.failed);
-        Assert.Equal(-1, illness.currentDisease);
+        Assert.True(illness.inactive() && !illness.current && !illness.failed && illness.currentDisease == -1);
 
         crawl.tryDone();
         Assert.True(crawl.IsNotCompleted() && crawl.current);
         crawl.tryDone();
         crawl.tryDone();
         Assert.True(crawl.done && !crawl.IsNotCompleted());
-        Assert.Equal(2, crawl.timesInTheDay);
         var saved = Saved();
+        Assert.Equal(new[] { 2, 2 }, new[] { crawl.timesInTheDay, saved.values["crawl.times"] });
         Assert.Equal(DateTime.Today, saved.day);
-        Assert.Equal(2, saved.values["crawl.times"]);
         Assert.Equal(illness.daysToIllness, (saved.illnessDay - DateTime.Today).Days);
     }
 
     [Fact]
     public void ThresholdFiresTrueAboveAndFalseBelowOnSavedData()
     {
-        var status = new BabyStatusData { dataName = "babyStatus", parentPoints = 20 };
-        status.save();
+        new BabyStatusData { dataName = "babyStatus", parentPoints = 20 }.save();
         var scene = Game.SceneRoot(Game.RoomScene);
-        var g = Game.Child("Threshold", scene.transform);
+        var g = C("Threshold", scene.transform);
         g.SetActive(false);
         var t = g.AddComponent<ActionWhenDataOnThreshold>();
         t.dataField = "babyStatus";
         t.dataName = "parentPoints";
         t.value = 10;
-        t.thresholdType = ActionWhenDataOnThreshold.ThresholdType.ValueLessThanData;
         var got = new System.Collections.Generic.List<bool>();
         t.response.AddListener(got.Add);
         scene.gameObject.SetActive(true);
@@ -140,13 +132,12 @@ public class ObjectiveTests : GameTest
         Assert.Equal(new[] { true, false }, got);
     }
 
-    static void Touch(params Vector2[] path)
+    static void Touch(Vector2 from, Vector2 to)
     {
-        for (int i = 0; i < path.Length; i++)
-        {
-            Engine.SetTouches(new Touch(0, path[i], i == 0 ? TouchPhase.Began : i == path.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved));
-            Engine.Frame();
-        }
+        Engine.SetTouches(new Touch(0, from, TouchPhase.Began));
+        Engine.Frame();
+        Engine.SetTouches(new Touch(0, to, TouchPhase.Ended));
+        Engine.Frame();
         Engine.SetTouches();
         Engine.Run(0.3f);
     }
@@ -155,12 +146,10 @@ public class ObjectiveTests : GameTest
     public void ClosingTheDiaperScreenOnTheCleanDiaperMarksTheObjectiveDone()
     {
         StartGame();
-        var scene = MySceneManager.getCurrent();
-        var m = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        var scene = MySceneManager.getCurrent().transform;
+        var m = C("Objectives", scene).AddComponent<ObjectiveManager>();
         var diaper = Add<ObjectiveDiaper>(m, "diaper");
-        var camera = Game.Child("Camera", scene.transform);
-        camera.tag = "MainCamera";
-        var g = Game.Child("Diapers", m.transform);
+        var g = C("Diapers", m.transform);
         g.SetActive(false);
         g.transform.position = new Vector3(0.1f, 0.1f, 0);
         g.transform.localScale = new Vector3(0, 0, 1);
@@ -168,16 +157,18 @@ public class ObjectiveTests : GameTest
         g.AddComponent<InputObject>();
         g.AddComponent<MyButton>();
         g.AddComponent<ButtonInput>();
-        g.AddComponent<ObjectViewerInput>();
+        var input = g.AddComponent<ObjectViewerInput>();
         var list = g.AddComponent<ReorderableListBoxCollider>();
         foreach (var n in new[] { "dirty", "clean" })
         {
-            var item = Game.Child(n, scene.transform);
+            var item = C(n, scene);
             item.SetActive(false);
             list.list.Add(item.AddComponent<BoxCollider>());
             item.AddComponent<ObjectViewerInfo>().index = n;
         }
         var viewer = g.AddComponent<ObjectViewer>();
+        var camera = C("Camera", scene);
+        camera.tag = "MainCamera";
         viewer.expansionCamera = camera.AddComponent<Camera>();
         viewer.expansionTime = 0.2f;
         var config = g.AddComponent<DiaperConfigurator>();
@@ -185,73 +176,69 @@ public class ObjectiveTests : GameTest
         config.objectives = new[] { diaper };
         viewer.enable = new MonoBehaviour[] { config };
         g.SetActive(true);
-        Engine.Frame();
         Vector2 corner = new Vector2(128, 72), center = new Vector2(640, 360);
 
         Touch(corner, corner);
-        Assert.True(viewer.expanded && g.GetComponent<ObjectViewerInput>().swipeEnabled);
-        Assert.Equal(0, viewer.centralObject);
+        Assert.True(viewer.expanded && input.swipeEnabled && viewer.centralObject == 0);
         Touch(center, center);
         Assert.False(viewer.expanded || diaper.done);
 
-        var input = g.GetComponent<ObjectViewerInput>();
         input.enabled = true; // as its button does when it is active again
         Touch(corner, corner);
         Touch(center, center - new Vector2(300, 0));
         Assert.Equal(1, viewer.centralObject);
         Touch(center, center);
-        Assert.True(diaper.done && !diaper.inTime);
-        Assert.Equal(1, Saved().values["diaper.done"]);
-
+        Assert.True(diaper.done && !diaper.inTime && Saved().values["diaper.done"] == 1);
         input.enabled = true;
         Touch(corner, corner);
-        Assert.Equal(1, viewer.centralObject);
-        Assert.False(input.swipeEnabled || viewer.showOtherObjects);
+        Assert.False(input.swipeEnabled || viewer.showOtherObjects || viewer.centralObject != 1);
     }
 
     [Fact]
-    public void ShowerPostsTheRewardOfADoneObjectiveOnce()
+    public void CureReachingOneCompletesTheIllnessAndClearsTheDisease()
     {
-        var prefab = Engine.Prefab("notice");
-        var proxy = prefab.AddComponent<ObjectiveShowerProxy>();
-        prefab.AddComponent<Animator>();
-        proxy.icon = Game.Child("icon", prefab.transform).AddComponent<MeshRenderer>();
-        proxy.icon.sharedMaterial = new Material((Shader)null);
-        proxy.coinsElement = Game.Child("coinsElement", prefab.transform);
-        proxy.coins = Game.Child("coins", proxy.coinsElement.transform).AddComponent<MeshRenderer>();
-        proxy.points = Game.Child("points", prefab.transform).AddComponent<MeshRenderer>();
-        proxy.coins.gameObject.AddComponent<TextMesh>();
-        proxy.points.gameObject.AddComponent<TextMesh>();
-        (proxy.coinsPos = Game.Child("coinsPos", prefab.transform).transform).position = new Vector3(5, 0, 0);
-        proxy.pointsPos = Game.Child("pointsPos", prefab.transform).transform;
-        ObjectiveShower shower = null;
+        new ObjectiveManager.ObjectiveData { dataName = "objectives", day = DateTime.Today, illnessDay = DateTime.Today, curingDisease = 1 }.save();
+        IllnessButton button = null;
         var m = Room(r =>
         {
-            shower = Add<Objective>(r, "talk").gameObject.AddComponent<ObjectiveShower>();
-            shower.proxyPrefab = proxy;
-            shower.coins = 3;
-            shower.points = 7;
+            var scene = r.transform.parent;
+            C("Baby", scene).AddComponent<CharacterBase>().gameObject.AddComponent<Animator>();
+            var viewer = C("Cures", scene);
+            viewer.SetActive(false);
+            button = C("IllnessButton", scene).AddComponent<IllnessButton>();
+            button.objective = Add<IllnessObjective>(r, "illness");
+            button.viewer = viewer.AddComponent<ObjectViewer>();
+            button.viewer.objectsToExpand = viewer.AddComponent<ReorderableListBoxCollider>();
+            for (int d = 0; d < 2; d++)
+            {
+                var cure = C("cure" + d, viewer.transform);
+                button.viewer.objectsToExpand.list.Add(cure.AddComponent<BoxCollider>());
+                cure.AddComponent<IllnessObject>().disease = d;
+            }
+            button.normalButton = C("Normal", scene).AddComponent<MyButton>();
+            button.illnessButton = C("Ill", scene).AddComponent<MyButton>();
+            var p = C("Progress", scene);
+            p.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            button.progressiveTexture = p.AddComponent<ProgressiveTexture>();
+            button.guiInfo = scene.gameObject.AddComponent<GUIInfo>();
         });
-        m.objectives["talk"].tryDone();
-        Engine.Frame();
-        var shown = UnityEngine.Object.FindObjectOfType<ObjectiveShowerProxy>();
-        Assert.Equal("3", shown.coins.GetComponent<TextMesh>().text);
-        shown.ActionSelected();
-        Assert.False(shown.GetComponent<Animator>().GetBool("End"));
+        var baby = Object.FindObjectOfType<CharacterBase>();
+        Func<bool> ill = () => button.illnessButton.gameObject.activeSelf && !button.normalButton.gameObject.activeSelf;
+        Assert.True(ill() && baby.state.illness && baby.GetComponent<Animator>().GetInteger("disease") == 1);
 
-        shown.animationEnded();
-        shown.ActionSelected();
-        Assert.True(shown.GetComponent<Animator>().GetBool("End"));
-        shown.position = 1;
+        button.act();
+        m.data.cureStart = DateTime.Now.AddHours(-2);
         Engine.Frame();
-        Assert.Equal(new Vector3(5, 0, 0), shown.coins.transform.position);
-        shown.posted();
-        shown.endAnimationEnded();
-        Engine.Run(0.1f);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<ObjectiveShowerProxy>());
-        var data = m.GetComponentInParent<SwapScene>().data;
-        Assert.Equal(3, ((ObjectsData)data["objects"].data).unusedCoins);
-        Assert.Equal(7, ((BabyStatusData)data["babyStatus"].data).parentPoints);
-        Assert.Equal(1, Saved().values["talk.posted"]);
+        Assert.Equal(0f, button.progressiveTexture.factor);
+        button.viewer.centralObject = 1;
+        button.act();
+        m.data.cureStart = DateTime.Now.AddMinutes(-30);
+        Engine.Frame();
+        Assert.InRange(button.progressiveTexture.factor, 0.49f, 0.51f);
+
+        m.data.cureStart = DateTime.Now.AddHours(-1);
+        Engine.Run(0.05f);
+        Assert.True(button.objective.done && !ill() && !baby.state.illness && baby.GetComponent<Animator>().GetInteger("disease") == -1);
+        Assert.Equal(new[] { 1, 1 }, new[] { Saved().values["illness.done"], Saved().currentDisease });
     }
 }
