@@ -43,7 +43,7 @@ public class IllnessObjective : Objective {
 	/// </summary>
 	public float progression {
 		get {
-			if (this.currentDisease < 0 || this.currentDisease != this.curingDisease)
+			if (this.currentDisease != this.curingDisease)
 				return 0;
 			double hours = (DateTime.Now - this.manager.data.cureStart).TotalHours;
 			return Mathf.Clamp01((float)(hours / this.cureHours));
