@@ -2,8 +2,8 @@ using TouchGesture;
 using UnityEngine;
 
 /// <summary>
-/// A button: a tap clicks it once, until it is unselected, and tells the objects above it with
-/// ButtonClicked.
+/// A button: a tap clicks it once, until it is unselected; its object gets clickAction and the
+/// objects above it ButtonClicked.
 /// </summary>
 public class ButtonInput : InputController, ITouchGesture
 {
@@ -21,6 +21,7 @@ public class ButtonInput : InputController, ITouchGesture
         {
             button.pressIcon();
         }
+        SendMessage("clickAction", SendMessageOptions.DontRequireReceiver);
         SendMessageUpwards("ButtonClicked", gameObject, SendMessageOptions.DontRequireReceiver);
     }
 
