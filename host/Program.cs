@@ -58,6 +58,8 @@ public static class Game
             System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "translations.txt")));
         Prefab<PlayGames>("playGames").clientIdGold = "local-client";
         Prefab<Shop>("shop").objectsDataString = "objects";
+        var box = Prefab<Box.Plain>("Box.Plain");
+        box.text = Child("Text", box.transform).AddComponent<TMPro.TextMeshProUGUI>();
         Prefab<InputDispatcher>("TouchManager");
         var input = Prefab<InputManager>("input");
         input.dispatcher = input.gameObject.AddComponent<InputDispatcher>();

@@ -30,4 +30,27 @@ public class ExtendedMonoBehaviour : MonoBehaviour
     {
         return scene.internationalization.getValue(key, null, null);
     }
+
+    /// <summary>
+    /// The shop, kept with the manager.
+    /// </summary>
+    public Shop Shop
+    {
+        get { return scene.shop; }
+    }
+
+    /// <summary>
+    /// Shows the scene's waiting spinner, or takes it away.
+    /// </summary>
+    public void SetLoading(bool loading)
+    {
+        if (loading)
+        {
+            scene.waiter.startWait();
+        }
+        else
+        {
+            scene.waiter.stopWait();
+        }
+    }
 }

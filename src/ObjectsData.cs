@@ -7,11 +7,6 @@ using System.Linq;
 /// </summary>
 public class ObjectsData : BaseData
 {
-    /// <summary>
-    /// The element whose purchase makes the player premium.
-    /// </summary>
-    public const string premiumElement = "premium";
-
     public bool premium;
     public Dictionary<string, int> buyed = new Dictionary<string, int>();
     public int usedCoins;
@@ -34,14 +29,18 @@ public class ObjectsData : BaseData
     }
 
     /// <summary>
-    /// Adds a bought element. A restored purchase is owned once again rather than added to.
+    /// Adds a bought element. A restored purchase is owned once again rather than added to. Premium
+    /// is decided by the store: the shop clears it and restores what the store says is owned; a
+    /// restored purchase is a paid one, so it makes the player premium, whatever oldPremium (the
+    /// flag before the rebuild) was. A new purchase (oldPremium null) may have been paid with coins
+    /// and leaves premium as it is.
     /// </summary>
     public void buyElement(string element, bool restoring, bool? oldPremium, bool consumable, int quantity = 1)
     {
         int count;
         buyed.TryGetValue(element, out count);
         buyed[element] = restoring || !consumable ? Math.Max(count, quantity) : count + quantity;
-        if (element == premiumElement)
+        if (restoring)
         {
             premium = true;
         }

@@ -1,7 +1,8 @@
 // Stand-in for the Prime31 plug-ins (namespace Prime31): in-app billing (IAP, GoogleIAB,
 // GoogleIABManager) and Play Games services (PlayGameServices, GPGManager). Billing answers
 // unpaid: products asked for are known, purchases fail and nothing is owned, unless a test marks
-// a product paid. Play Games signs in locally and keeps scores in memory. Callbacks come at once.
+// a product paid (or sets the device without billing). Play Games signs in locally and keeps
+// scores in memory. Callbacks come at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,9 +35,23 @@ namespace Prime31
         public static event Action<string> consumePurchaseFailedEvent;
 
         internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
+        internal static void BillingNotSupported(string e) { billingNotSupportedEvent?.Invoke(e); }
         internal static void QueryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
         internal static void ConsumeSucceeded(GooglePurchase p) { consumePurchaseSucceededEvent?.Invoke(p); }
         internal static void ConsumeFailed(string e) { consumePurchaseFailedEvent?.Invoke(e); }
+
+        /// <summary>Engine.Reset drops the handlers of the objects it destroyed and forgets what tests marked.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Hook()
+        {
+            UnityEngine.Engine.ResetStatics += () =>
+            {
+                billingSupportedEvent = null; billingNotSupportedEvent = null;
+                queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+                consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+                IAP.resetForTest();
+            };
+        }
     }
 
     public static class IAP
@@ -48,12 +63,18 @@ namespace Prime31
         public static void markPaidForTest(string productId) { paid.Add(productId); }
         /// <summary>Test-only: the product is owned already, as a purchase made earlier.</summary>
         public static void markOwnedForTest(string productId) { owned.Add(new GooglePurchase { productId = productId }); }
+        /// <summary>Test-only: set, the device has no billing and init reports it unsupported.</summary>
+        public static bool billingUnavailableForTest;
         /// <summary>Forgets what tests marked.</summary>
-        public static void resetForTest() { paid.Clear(); owned.Clear(); }
+        public static void resetForTest() { paid.Clear(); owned.Clear(); billingUnavailableForTest = false; }
 
         public static List<GooglePurchase> androidPurchasedItems { get { return owned.ToList(); } }
 
-        public static void init(string androidPublicKey) { GoogleIABManager.BillingSupported(); }
+        public static void init(string androidPublicKey)
+        {
+            if (billingUnavailableForTest) GoogleIABManager.BillingNotSupported("billing unavailable");
+            else GoogleIABManager.BillingSupported();
+        }
 
         public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
         {
