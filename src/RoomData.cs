@@ -6,7 +6,15 @@ using System;
 [Serializable]
 public class RoomData : BaseData
 {
+    /// <summary>
+    /// The quilt on the cradle, and whether it is spread over the baby.
+    /// </summary>
+    public int quiltNumber;
+    public bool quiltExpanded;
+
     protected override void dataStream()
     {
+        dataInt(ref quiltNumber, "quiltNumber");
+        dataBool(ref quiltExpanded, "quiltExpanded");
     }
 }
