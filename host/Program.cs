@@ -6,7 +6,7 @@ using UnityEngine;
 /// The start: does Unity's part and no more. It fills Resources with the prefabs the game loads by
 /// name, registers the scenes built in code, loads the first scene and runs frames.
 /// </summary>
-public static class Game
+public static class Host
 {
     public const string FirstScene = "Loader";
     public const string NewGameScene = "newAccount";

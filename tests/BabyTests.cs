@@ -11,7 +11,7 @@ public class BabyTests : GameTest
 
     static SkinnedMeshRenderer Skinned(string name, Transform parent, params Transform[] bones)
     {
-        var r = Game.Child(name, parent).AddComponent<SkinnedMeshRenderer>();
+        var r = Host.Child(name, parent).AddComponent<SkinnedMeshRenderer>();
         r.sharedMaterial = new Material(Shader.Find("Standard"));
         r.bones = bones;
         r.rootBone = bones.FirstOrDefault();
@@ -21,10 +21,10 @@ public class BabyTests : GameTest
     /// <summary>A baby: skeleton, body, eyes, teeth, hair and a shirt among its dress references.</summary>
     static Baby MakeBaby(Transform parent)
     {
-        var g = Game.Child("Baby", parent);
+        var g = Host.Child("Baby", parent);
         var baby = g.AddComponent<Animator>().gameObject.AddComponent<Baby>();
-        var hips = Game.Child("hips", g.transform).transform;
-        baby.baseSkeleton = Skinned("Body", g.transform, hips, Game.Child("head", hips).transform);
+        var hips = Host.Child("hips", g.transform).transform;
+        baby.baseSkeleton = Skinned("Body", g.transform, hips, Host.Child("head", hips).transform);
         baby.bodyParts = new Renderer[] { baby.baseSkeleton };
         baby.eyes = new Renderer[] { Skinned("Eye", g.transform) };
         baby.bodyTextures = Textures(2);
@@ -32,9 +32,9 @@ public class BabyTests : GameTest
         baby.deformations = new[] { "nose", "ears" };
         baby.teethCouples = new[] { 10f, 20f }.Select(d => new Baby.TeethCouple
             { toothOne = Skinned("one", g.transform), toothTwo = Skinned("two", g.transform), firstDay = d, secondDay = d + 30 }).ToArray();
-        baby.eyebrows = Game.Child("Eyebrows", g.transform);
+        baby.eyebrows = Host.Child("Eyebrows", g.transform);
         baby.hideList = new[] { Skinned("Legs", g.transform).transform };
-        baby.ClothesLayers = new[] { "Under", "Over" }.Select(n => Game.Child(n, g.transform).transform).ToArray();
+        baby.ClothesLayers = new[] { "Under", "Over" }.Select(n => Host.Child(n, g.transform).transform).ToArray();
         baby.defaultFemaleHairModel = Skinned("curls", Engine.Prefab("curls").transform, new GameObject("head").transform).transform.parent.gameObject;
         baby.defaultFemaleHairLayer = baby.ClothesLayers[0];
         baby.femaleHairTexture = Textures(30);
@@ -56,16 +56,16 @@ public class BabyTests : GameTest
         dressed.dresses.AddRange(new[] { "shirt", "hat" });
         dressed.change();
         Baby baby = null;
-        Engine.Scenes[Game.RoomScene] = () =>
+        Engine.Scenes[Host.RoomScene] = () =>
         {
-            var scene = Game.SceneRoot(Game.RoomScene);
+            var scene = Host.SceneRoot(Host.RoomScene);
             scene.gameObject.AddComponent<Sequence>();
             var content = scene.transform.Find("Content");
             baby = MakeBaby(content);
             if (more != null) more(content);
             scene.gameObject.SetActive(true);
         };
-        MySceneManager.getManager().loadScene(Game.RoomScene);
+        MySceneManager.getManager().loadScene(Host.RoomScene);
         RunUntil(() => baby != null && baby.isActiveAndEnabled);
         Engine.Frame();
         return baby;
@@ -124,8 +124,8 @@ public class BabyTests : GameTest
             actions.whenMale.AddListener(() => male++);
             actions.whenFemale.AddListener(() => female++);
             enable = c.gameObject.AddComponent<MaleFemaleEnable>();
-            enable.maleObject = Game.Child("boy", c);
-            enable.femaleObject = Game.Child("girl", c);
+            enable.maleObject = Host.Child("boy", c);
+            enable.femaleObject = Host.Child("girl", c);
             enable.maleObject.SetActive(false);
             enable.femaleObject.SetActive(false);
         });
@@ -139,21 +139,21 @@ public class BabyTests : GameTest
         DressBaby dress = null;
         var baby = Room(c =>
         {
-            var g = Game.Child("Dress", c);
+            var g = Host.Child("Dress", c);
             g.AddComponent<ObjectiveManager>();
             dress = g.AddComponent<DressBaby>();
-            dress.washObjective = Game.Child("Wash", g.transform).AddComponent<Objective>();
+            dress.washObjective = Host.Child("Wash", g.transform).AddComponent<Objective>();
             dress.washObjective.objectiveName = "wash";
-            dress.illnessObjective = Game.Child("Illness", g.transform).AddComponent<IllnessObjective>();
+            dress.illnessObjective = Host.Child("Illness", g.transform).AddComponent<IllnessObjective>();
             dress.illnessObjective.objectiveName = "illness";
             dress.playAnimation = g.AddComponent<PlayAnimation>();
             dress.fadeCamera = c.parent.Find("Fade").GetComponent<FullscreenFade>();
-            dress.target = Game.Child("Table", c).transform;
-            dress.backTarget = Game.Child("Cradle", c).transform;
-            dress.child = Game.Child("Child", dress.backTarget).transform;
+            dress.target = Host.Child("Table", c).transform;
+            dress.backTarget = Host.Child("Cradle", c).transform;
+            dress.child = Host.Child("Child", dress.backTarget).transform;
             c.Find("Baby").gameObject.AddComponent<Character>().transform.SetParent(dress.child, false);
-            dress.ciucci = new[] { Game.Child("Pacifier", dress.child).AddComponent<Ciuccio>() };
-            dress.objectsToEnable = new[] { Game.Child("Wardrobe", c) };
+            dress.ciucci = new[] { Host.Child("Pacifier", dress.child).AddComponent<Ciuccio>() };
+            dress.objectsToEnable = new[] { Host.Child("Wardrobe", c) };
             dress.objectsToEnable[0].SetActive(false);
         });
         var character = baby.GetComponent<Character>();
@@ -181,16 +181,16 @@ public class BabyTests : GameTest
         HairIcon[] icons = null;
         Room(c =>
         {
-            var bar = Game.Child("Hair", c).AddComponent<HairBar>();
+            var bar = Host.Child("Hair", c).AddComponent<HairBar>();
             icons = new[] { 25, 21, 2 }.Select((hair, i) =>
             {
-                var g = Game.Child("icon" + i, bar.transform);
+                var g = Host.Child("icon" + i, bar.transform);
                 g.AddComponent<InputObject>();
                 g.AddComponent<DropAreaRect>().rect = new Rect(100 * i, 0, 100, 100);
                 var icon = g.AddComponent<HairIcon>();
                 icon.additive = i == 1;
-                icon.checkedObject = Game.Child("check", g.transform);
-                icon.infos = new[] { Game.Child("info", g.transform).AddComponent<ObjectViewerInfo>() };
+                icon.checkedObject = Host.Child("check", g.transform);
+                icon.infos = new[] { Host.Child("info", g.transform).AddComponent<ObjectViewerInfo>() };
                 icon.infos[0].hairNumber = hair;
                 return icon;
             }).ToArray();

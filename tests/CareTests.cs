@@ -12,11 +12,11 @@ public class CareTests : GameTest
     /// <summary>An active room: its objectives, by name, a baby (Character, Animator, "cry" and "calm" clips) and what build adds.</summary>
     Character Room(Action<Transform, Character> build, params string[] names)
     {
-        scene = Game.SceneRoot(Game.RoomScene);
-        objectives = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        scene = Host.SceneRoot(Host.RoomScene);
+        objectives = Host.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
         scene.objectiveManager = objectives;
-        foreach (var n in names) Game.Child(n, objectives.transform).AddComponent<Objective>().objectiveName = n;
-        var baby = Game.Child("Baby", scene.transform);
+        foreach (var n in names) Host.Child(n, objectives.transform).AddComponent<Objective>().objectiveName = n;
+        var baby = Host.Child("Baby", scene.transform);
         baby.AddComponent<Animator>();
         var clips = baby.AddComponent<Animation>();
         foreach (var n in new[] { "cry", "calm" }) clips.AddClip(new AnimationClip { name = n, length = 1 }, n);
@@ -29,7 +29,7 @@ public class CareTests : GameTest
 
     static T Slot<T>(Transform parent, Cathegory c) where T : SlotPositioning
     {
-        var g = Game.Child("Slot", parent);
+        var g = Host.Child("Slot", parent);
         g.AddComponent<ObjectOwner>().cathegory = c;
         return g.AddComponent<T>();
     }
@@ -37,7 +37,7 @@ public class CareTests : GameTest
     /// <summary>An item of the viewer that puts a copy of prefab in a slot of its kind.</summary>
     static ObjectViewerInfo Item(Transform parent, string name, Cathegory c, GameObject prefab)
     {
-        var info = Game.Child(name, parent).AddComponent<ObjectViewerInfo>();
+        var info = Host.Child(name, parent).AddComponent<ObjectViewerInfo>();
         info.index = name;
         info.cathegory = c;
         info.gameObject.AddComponent<ConnectedPrefab>().prefab = prefab;
@@ -68,7 +68,7 @@ public class CareTests : GameTest
         SlotPositioning slot = null;
         var baby = Room((root, c) =>
         {
-            var chair = Game.Child("HighChair", root).AddComponent<HighChairAction>();
+            var chair = Host.Child("HighChair", root).AddComponent<HighChairAction>();
             c.transform.SetParent(chair.transform, false);
             slot = Slot<SlotPositioningGames>(root, Cathegory.Toy);
             toy = Item(root, "ball", Cathegory.Toy, Engine.Prefab("ballToy"));
@@ -184,7 +184,7 @@ public class CareTests : GameTest
                 a.clip = AudioClip.Create("quack", 44100, 1, 44100, false);
             }
             duck.AddComponent<Paperella>();
-            places = new[] { "a", "b" }.Select(n => Game.Child(n, root).AddComponent<SlotPositioning>()).ToArray();
+            places = new[] { "a", "b" }.Select(n => Host.Child(n, root).AddComponent<SlotPositioning>()).ToArray();
             Slot<SlotPositioningGames>(root, Cathegory.Toy);
             item = Item(root, "ducks", Cathegory.Toy, duck);
             var ducks = item.gameObject.AddComponent<Paperelle>();
@@ -212,7 +212,7 @@ public class CareTests : GameTest
         SlotPositioning slot = null;
         Action<Transform, Character> cradle = (root, c) =>
         {
-            var g = Game.Child("Quilt", root);
+            var g = Host.Child("Quilt", root);
             g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             quilt = g.AddComponent<QuiltManager>();
             slot = Slot<SlotPositioningGames>(root, Cathegory.Quilt);

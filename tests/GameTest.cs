@@ -16,13 +16,13 @@ public abstract class GameTest : IDisposable
     {
         Engine.Reset();
         Engine.SetDataPath(dataPath);
-        Game.Setup();
+        Host.Setup();
     }
 
     /// <summary>Loads the first scene, as the start does, and runs a frame.</summary>
     protected MySceneManager StartGame()
     {
-        Engine.LoadScene(Game.FirstScene);
+        Engine.LoadScene(Host.FirstScene);
         Engine.Frame();
         return MySceneManager.getManager();
     }

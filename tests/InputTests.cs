@@ -9,14 +9,14 @@ public class InputTests : GameTest
     /// <summary>A PushableGUI button loading the room, in the middle of the screen.</summary>
     static void Button(SwapScene scene)
     {
-        var g = Game.Child("Play", scene.transform);
+        var g = Host.Child("Play", scene.transform);
         g.SetActive(false);
         g.transform.position = new Vector3(0.5f, 0.5f, 1);
         g.transform.localScale = new Vector3(0, 0, 1);
         g.AddComponent<GUITexture>().pixelInset = new Rect(-50, -50, 100, 100);
         g.AddComponent<InputObject>();
         g.AddComponent<PushableGUI>();
-        g.AddComponent<LoadScene>().sceneName = Game.RoomScene;
+        g.AddComponent<LoadScene>().sceneName = Host.RoomScene;
         g.SetActive(true);
     }
 
@@ -34,7 +34,7 @@ public class InputTests : GameTest
         Touch(center, TouchPhase.Began);
         Touch(center, TouchPhase.Ended);
         Engine.SetTouches();
-        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Game.RoomScene, 3);
+        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Host.RoomScene, 3);
     }
 
     [Fact]
@@ -48,7 +48,7 @@ public class InputTests : GameTest
         Touch(center + new Vector2(300, 0), TouchPhase.Ended);
         Engine.SetTouches();
         Engine.Run(3);
-        Assert.Equal(Game.FirstScene, MySceneManager.getCurrent().sceneName);
+        Assert.Equal(Host.FirstScene, MySceneManager.getCurrent().sceneName);
     }
 
     [Fact]
@@ -56,8 +56,8 @@ public class InputTests : GameTest
     {
         StartGame();
         var scene = MySceneManager.getCurrent();
-        var panel = Game.Child("Panel", scene.transform).AddComponent<BackableObject>();
-        var back = Game.Child("Back", scene.transform);
+        var panel = Host.Child("Panel", scene.transform).AddComponent<BackableObject>();
+        var back = Host.Child("Back", scene.transform);
         back.AddComponent<Button>().onClick.AddListener(() => BackStack.getBackStack().goBack());
         back.AddComponent<TriggerButtonWithKey>();
         Engine.Frame();

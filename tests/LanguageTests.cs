@@ -9,7 +9,7 @@ public class LanguageTests : GameTest
     /// <summary>A text of the current scene showing the key's translation.</summary>
     static TMP_Text Text(string key)
     {
-        var t = Game.Child(key, MySceneManager.getCurrent().transform).AddComponent<InternationalizeText>();
+        var t = Host.Child(key, MySceneManager.getCurrent().transform).AddComponent<InternationalizeText>();
         t.referenceString = key;
         return t.GetComponent<TMP_Text>();
     }
@@ -17,7 +17,7 @@ public class LanguageTests : GameTest
     /// <summary>A PushableGUI text in the middle of the screen choosing the language.</summary>
     static SelectableText LanguageButton(string language)
     {
-        var g = Game.Child(language, MySceneManager.getCurrent().transform);
+        var g = Host.Child(language, MySceneManager.getCurrent().transform);
         g.SetActive(false);
         g.transform.position = new Vector3(0.5f, 0.5f, 1);
         g.transform.localScale = new Vector3(0, 0, 1);
@@ -45,7 +45,7 @@ public class LanguageTests : GameTest
     {
         StartGame();
         var text = Text("store_buy_coins");
-        var price = Game.Child("Price", MySceneManager.getCurrent().transform).AddComponent<SyncronizeOverText>();
+        var price = Host.Child("Price", MySceneManager.getCurrent().transform).AddComponent<SyncronizeOverText>();
         price.baseString = "store_buy_money";
         var button = LanguageButton("Italian");
         Engine.Frame();
@@ -86,7 +86,7 @@ public class LanguageTests : GameTest
         Engine.Quit();
         Engine.Reset();
         Engine.SetDataPath(dataPath);
-        Game.Setup();
+        Host.Setup();
         StartGame();
         Assert.Equal("Compra", MySceneManager.getCurrent().internationalization.getValue("store_buy_money"));
     }

@@ -12,7 +12,7 @@ public class MenuTests : GameTest
 
     static RectTransform Ui(string name, Transform parent, float width = 100, float height = 100)
     {
-        var rt = Game.Child(name, parent).AddComponent<RectTransform>();
+        var rt = Host.Child(name, parent).AddComponent<RectTransform>();
         rt.sizeDelta = new Vector2(width, height);
         return rt;
     }

@@ -14,14 +14,14 @@ public class NewGameTests : GameTest
     {
         Engine.Reset();
         Engine.SetDataPath(dataPath);
-        Game.Setup();
-        Engine.LoadScene(Game.FirstScene);
+        Host.Setup();
+        Engine.LoadScene(Host.FirstScene);
         Engine.Frame();
     }
 
     static TextBox Box(string name, Transform parent)
     {
-        return Game.Child(name, parent).AddComponent<TextBox>();
+        return Host.Child(name, parent).AddComponent<TextBox>();
     }
 
     /// <summary>Options of a choice; the one at index chosen starts selected.</summary>
@@ -29,7 +29,7 @@ public class NewGameTests : GameTest
     {
         return Enumerable.Range(0, count).Select(i =>
         {
-            var t = Game.Child("option" + i, parent).AddComponent<SelectableText>();
+            var t = Host.Child("option" + i, parent).AddComponent<SelectableText>();
             t.activated = i == chosen;
             return t;
         }).ToArray();
@@ -37,7 +37,7 @@ public class NewGameTests : GameTest
 
     static Toggle SaveToggle(string cathegory, string parameter, string value, Transform parent, ToggleGroup group = null)
     {
-        var s = Game.Child(parameter + value, parent).AddComponent<SaveValue>();
+        var s = Host.Child(parameter + value, parent).AddComponent<SaveValue>();
         s.cathegory = cathegory;
         s.parameter = parameter;
         s.value = value;
@@ -49,8 +49,8 @@ public class NewGameTests : GameTest
     /// <summary>The new-account form: the names, the options and the start button in the middle of the screen.</summary>
     static void NewAccountScene()
     {
-        var scene = Game.SceneRoot(Game.NewGameScene);
-        var form = Game.Child("Form", scene.transform);
+        var scene = Host.SceneRoot(Host.NewGameScene);
+        var form = Host.Child("Form", scene.transform);
         form.SetActive(false);
         var start = form.AddComponent<GameCreationAction>();
         start.scene = scene;
@@ -80,9 +80,9 @@ public class NewGameTests : GameTest
     [Fact]
     public void NewAccountFromTouchSavesBabyAndLoadsRoom()
     {
-        Engine.Scenes[Game.NewGameScene] = NewAccountScene;
+        Engine.Scenes[Host.NewGameScene] = NewAccountScene;
         StartGame();
-        RunUntil(() => Current != null && Current.sceneName == Game.NewGameScene && Current.enabled);
+        RunUntil(() => Current != null && Current.sceneName == Host.NewGameScene && Current.enabled);
         var form = GameObject.Find("Form").GetComponent<GameCreationAction>();
         form.parentName.GetComponent<InputField>().text = "Maria";
         form.lastName.GetComponent<InputField>().text = "Rossi";
@@ -92,7 +92,7 @@ public class NewGameTests : GameTest
         Touch(TouchPhase.Began);
         Touch(TouchPhase.Ended);
         Engine.SetTouches();
-        RunUntil(() => Current != null && Current.sceneName == Game.RoomScene);
+        RunUntil(() => Current != null && Current.sceneName == Host.RoomScene);
 
         var baby = Get<BabyData>("baby");
         var game = Get<GameData>("game");
@@ -124,13 +124,13 @@ public class NewGameTests : GameTest
         status.change();
 
         var root = Current.transform;
-        var sex = Game.Child("Sex", root).AddComponent<ToggleGroup>();
+        var sex = Host.Child("Sex", root).AddComponent<ToggleGroup>();
         SaveToggle("baby", "Male", "true", sex.transform, sex);
         var girl = SaveToggle("baby", "Male", "false", sex.transform, sex);
-        var hair = Game.Child("Hair", root).AddComponent<ToggleGroup>();
+        var hair = Host.Child("Hair", root).AddComponent<ToggleGroup>();
         SaveToggle("baby", "HairColor", "2", hair.transform, hair).isOn = true;
-        var start = Game.Child("Start", root).AddComponent<SaveAndStart>();
-        start.nextScene = Game.RoomScene;
+        var start = Host.Child("Start", root).AddComponent<SaveAndStart>();
+        start.nextScene = Host.RoomScene;
         start.groupsToFinalize = new[] { sex, hair };
         var button = start.gameObject.AddComponent<Button>();
         button.onClick.AddListener(start.StartGame);
@@ -150,14 +150,14 @@ public class NewGameTests : GameTest
         Assert.False(Get<GameData>("game").withTutorial);
         Assert.Equal(new[] { 0, 0 }, new[] { objects.unusedCoins, status.parentPoints });
         Assert.Empty(objects.buyed);
-        RunUntil(() => Current != null && Current.sceneName == Game.RoomScene);
+        RunUntil(() => Current != null && Current.sceneName == Host.RoomScene);
 
         Reload(dataPath);
         Assert.Equal(0, Get<ObjectsData>("objects").winCoins);
         Assert.False(Get<BabyData>("baby").male);
-        var choice = Game.Child("Account", Current.transform).AddComponent<SelectIfCreateAccount>();
-        choice.createAccount = Game.Child("create", choice.transform);
-        choice.dontCreateAccount = Game.Child("dontCreate", choice.transform);
+        var choice = Host.Child("Account", Current.transform).AddComponent<SelectIfCreateAccount>();
+        choice.createAccount = Host.Child("create", choice.transform);
+        choice.dontCreateAccount = Host.Child("dontCreate", choice.transform);
         Engine.Frame();
         Assert.False(choice.createAccount.activeSelf);
         Assert.True(choice.dontCreateAccount.activeSelf);
@@ -189,10 +189,10 @@ public class NewGameTests : GameTest
         objects.winCoins = 40;
         var baby = Get<BabyData>("baby");
         baby.Name = "Luca";
-        var g = Game.Child("Setup", Current.transform);
+        var g = Host.Child("Setup", Current.transform);
         g.SetActive(false);
         var setup = g.AddComponent<SetupNewAccount>();
-        setup.canvases = new[] { Game.Child("one", g.transform).AddComponent<Canvas>(), Game.Child("two", g.transform).AddComponent<Canvas>() };
+        setup.canvases = new[] { Host.Child("one", g.transform).AddComponent<Canvas>(), Host.Child("two", g.transform).AddComponent<Canvas>() };
         var group = g.GetComponent<CanvasGroup>();
         group.alpha = 0;
         g.SetActive(true);

@@ -25,9 +25,9 @@ public class ObjectViewerTests : GameTest
     static ObjectViewer Viewer(bool buyMode, params bool[] sold)
     {
         var scene = MySceneManager.getCurrent();
-        var camera = Game.Child("Camera", scene.transform);
+        var camera = Host.Child("Camera", scene.transform);
         camera.tag = "MainCamera";
-        var g = Game.Child("Closet", scene.transform);
+        var g = Host.Child("Closet", scene.transform);
         g.SetActive(false);
         g.transform.position = new Vector3(0.1f, 0.1f, 0);
         g.transform.localScale = new Vector3(0, 0, 1);
@@ -37,10 +37,10 @@ public class ObjectViewerTests : GameTest
         g.AddComponent<ButtonInput>();
         g.AddComponent<ObjectViewerInput>();
         var list = g.AddComponent<ReorderableListBoxCollider>();
-        var items = Game.Child("Items", scene.transform);
+        var items = Host.Child("Items", scene.transform);
         for (int i = 0; i < sold.Length; i++)
         {
-            var item = Game.Child("Item" + i, items.transform);
+            var item = Host.Child("Item" + i, items.transform);
             item.SetActive(false);
             list.list.Add(item.AddComponent<BoxCollider>());
             var info = item.AddComponent<ObjectViewerInfo>();
@@ -141,7 +141,7 @@ public class ObjectViewerTests : GameTest
         StartGame();
         var viewer = Viewer(false, false);
         viewer.boxTests = new MonoBehaviour[] { viewer.gameObject.AddComponent<Refuse>() };
-        viewer.box = Game.Child("Box", viewer.transform.parent).AddComponent<TextBoxShower>();
+        viewer.box = Host.Child("Box", viewer.transform.parent).AddComponent<TextBoxShower>();
         viewer.box.gameObject.SetActive(false);
         Touch(0.3f, corner, corner);
         Assert.False(viewer.expanded);
@@ -198,13 +198,13 @@ public class ObjectViewerTests : GameTest
     {
         StartGame();
         var scene = MySceneManager.getCurrent();
-        var collection = Game.Child("Toys", scene.transform).AddComponent<ObjectCollection>();
+        var collection = Host.Child("Toys", scene.transform).AddComponent<ObjectCollection>();
         collection.cathegory = ObjectViewerInfo.Cathegory.Toy;
-        var info = Game.Child("Duck", collection.transform).AddComponent<ObjectViewerInfo>();
+        var info = Host.Child("Duck", collection.transform).AddComponent<ObjectViewerInfo>();
         info.index = "duck";
         info.cathegory = ObjectViewerInfo.Cathegory.Toy;
         info.gameObject.AddComponent<ConnectedPrefab>().prefab = Engine.Prefab("DuckModel");
-        var slots = Enumerable.Range(0, 2).Select(i => Game.Child("Slot" + i, scene.transform)).ToArray();
+        var slots = Enumerable.Range(0, 2).Select(i => Host.Child("Slot" + i, scene.transform)).ToArray();
         foreach (var s in slots)
         {
             s.AddComponent<SlotPositioning>();
@@ -214,7 +214,7 @@ public class ObjectViewerTests : GameTest
             o.collection = collection;
         }
         var first = slots[0].GetComponent<ObjectOwner>();
-        first.owned = Game.Child("Ball", scene.transform).AddComponent<ObjectViewerInfo>();
+        first.owned = Host.Child("Ball", scene.transform).AddComponent<ObjectViewerInfo>();
 
         info.tryInsert();
         var owner = slots[1].GetComponent<ObjectOwner>();

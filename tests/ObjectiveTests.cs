@@ -9,7 +9,7 @@ public class ObjectiveTests : GameTest
     /// <summary>An active room scene whose ObjectiveManager holds the objectives build adds.</summary>
     static ObjectiveManager Room(Action<ObjectiveManager> build, int dynamicCount = 1)
     {
-        var scene = Game.SceneRoot(Game.RoomScene);
+        var scene = Host.SceneRoot(Host.RoomScene);
         var manager = C("Objectives", scene.transform).AddComponent<ObjectiveManager>();
         manager.numberOfDynamicObjectives = dynamicCount;
         scene.objectiveManager = manager;
@@ -19,7 +19,7 @@ public class ObjectiveTests : GameTest
         return manager;
     }
 
-    static GameObject C(string name, Transform parent) { return Game.Child(name, parent); }
+    static GameObject C(string name, Transform parent) { return Host.Child(name, parent); }
 
     static T Add<T>(ObjectiveManager m, string name, float from = 0, float to = 24, bool dynamic = false) where T : Objective
     {
@@ -114,7 +114,7 @@ public class ObjectiveTests : GameTest
     public void ThresholdFiresTrueAboveAndFalseBelowOnSavedData()
     {
         new BabyStatusData { dataName = "babyStatus", parentPoints = 20 }.save();
-        var scene = Game.SceneRoot(Game.RoomScene);
+        var scene = Host.SceneRoot(Host.RoomScene);
         var g = C("Threshold", scene.transform);
         g.SetActive(false);
         var t = g.AddComponent<ActionWhenDataOnThreshold>();

@@ -34,17 +34,17 @@ public class PlayGamesTests : GameTest
 
     static GameObject Row(string name, Transform parent, out TMP_Text rank, out TMP_Text player, out TMP_Text points)
     {
-        var row = Game.Child(name, parent);
-        rank = Game.Child("Rank", row.transform).AddComponent<TextMeshProUGUI>();
-        player = Game.Child("Name", row.transform).AddComponent<TextMeshProUGUI>();
-        points = Game.Child("Points", row.transform).AddComponent<TextMeshProUGUI>();
+        var row = Host.Child(name, parent);
+        rank = Host.Child("Rank", row.transform).AddComponent<TextMeshProUGUI>();
+        player = Host.Child("Name", row.transform).AddComponent<TextMeshProUGUI>();
+        points = Host.Child("Points", row.transform).AddComponent<TextMeshProUGUI>();
         return row;
     }
 
     /// <summary>The leaderboard screen, inactive: its rows are made when it is shown.</summary>
     static LeaderboardManager Screen(SwapScene scene)
     {
-        var g = Game.Child("Leaderboard", scene.transform);
+        var g = Host.Child("Leaderboard", scene.transform);
         g.SetActive(false);
         var m = g.AddComponent<LeaderboardManager>();
         m.playerRow = Row("Row", g.transform, out m.playerRank, out m.playerName, out m.playerPoints);
@@ -67,7 +67,7 @@ public class PlayGamesTests : GameTest
         Assert.Equal(new long[] { 40, 25, 65 }, boards.Select(b => PlayGameServices.scoreForTest(b, me)));
 
         // A book page reloads the board through its updater's waiter; a text follows row 2.
-        var page = Game.Child("Page", scene.transform);
+        var page = Host.Child("Page", scene.transform);
         page.SetActive(false);
         var book = page.AddComponent<BookText>();
         var updater = page.AddComponent<Updater>();
@@ -76,7 +76,7 @@ public class PlayGamesTests : GameTest
         waiter.bookText = book;
         updater.waiter = waiter;
         book.updaters = new[] { updater };
-        var text = Game.Child("Second", page.transform).AddComponent<TextMeshPro>();
+        var text = Host.Child("Second", page.transform).AddComponent<TextMeshPro>();
         var sync = text.gameObject.AddComponent<SyncronizeTextWithLeaderboard>();
         sync.row = 2;
         sync.field = SyncronizeTextWithLeaderboard.Field.Name;

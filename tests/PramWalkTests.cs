@@ -22,11 +22,11 @@ public class PramWalkTests : GameTest
         Engine.Run(0.3f);
     }
 
-    static TMP_Text Text(string name, Transform parent) { return Game.Child(name, parent).AddComponent<TextMeshProUGUI>(); }
+    static TMP_Text Text(string name, Transform parent) { return Host.Child(name, parent).AddComponent<TextMeshProUGUI>(); }
 
     static Camera Camera(Transform parent)
     {
-        var g = Game.Child("Camera", parent);
+        var g = Host.Child("Camera", parent);
         g.tag = "MainCamera";
         g.transform.position = new Vector3(0, 2, -10);
         return g.AddComponent<Camera>();
@@ -35,7 +35,7 @@ public class PramWalkTests : GameTest
     /// <summary>A viewer opened by a button at x (screen fraction) over items named by their indexes.</summary>
     static ObjectViewer Viewer(Transform parent, Camera camera, float x, params string[] indexes)
     {
-        var g = Game.Child("Viewer", parent);
+        var g = Host.Child("Viewer", parent);
         g.transform.position = new Vector3(x, 0.1f, 0);
         g.transform.localScale = new Vector3(0, 0, 1);
         g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
@@ -45,7 +45,7 @@ public class PramWalkTests : GameTest
         var list = g.AddComponent<ReorderableListBoxCollider>();
         foreach (var index in indexes)
         {
-            var item = Game.Child(index, parent);
+            var item = Host.Child(index, parent);
             item.SetActive(false);
             list.list.Add(item.AddComponent<BoxCollider>());
             item.AddComponent<ObjectViewerInfo>().index = index;
@@ -64,33 +64,33 @@ public class PramWalkTests : GameTest
         var pram = g.AddComponent<MovePram>();
         pram.enabled = false;
         pram.baby = baby;
-        pram.babyTarget = Game.Child("Seat", g.transform).transform;
+        pram.babyTarget = Host.Child("Seat", g.transform).transform;
         pram.pramIdNumber = number;
         pram.torque = 5;
         pram.torqueBack = 3;
-        pram.wheels.Add(new Wheel { collider = Game.Child("Wheel", g.transform).AddComponent<WheelCollider>(), motor = true, braking = true });
+        pram.wheels.Add(new Wheel { collider = Host.Child("Wheel", g.transform).AddComponent<WheelCollider>(), motor = true, braking = true });
         return pram;
     }
 
     /// <summary>The park: two prams, a bench at z 2 that sounds, a coin at z 4, the coin counter, the countdown.</summary>
     void BuildPark()
     {
-        var scene = Game.SceneRoot(Park);
+        var scene = Host.SceneRoot(Park);
         var c = scene.transform.Find("Content");
         Camera(c);
         var baby = Engine.Prefab("baby").AddComponent<Animator>().gameObject.AddComponent<Baby>();
-        baby.baseSkeleton = Game.Child("Body", baby.transform).AddComponent<SkinnedMeshRenderer>();
+        baby.baseSkeleton = Host.Child("Body", baby.transform).AddComponent<SkinnedMeshRenderer>();
         baby.bodyTextures = baby.eyeColors = baby.maleHairTexture = baby.femaleHairTexture = new Texture[] { new Texture2D(1, 1) };
         baby.defaultMaleHairModel = baby.defaultFemaleHairModel = Engine.Prefab("hair");
         baby.grow = false;
-        Game.Child("Prams", c).AddComponent<GeneratePram>().prams = new[] { PramPrefab("red", 1, baby), PramPrefab("blue", 2, baby) };
+        Host.Child("Prams", c).AddComponent<GeneratePram>().prams = new[] { PramPrefab("red", 1, baby), PramPrefab("blue", 2, baby) };
 
         var bench = Zone("Bench", c, new Vector3(0, 0, 2), false);
         bench.AddComponent<AudioSource>().clip = AudioClip.Create("hit", 44100, 1, 44100, false);
         bench.AddComponent<PlaySoundWhenEntering>().tagName = "Pram";
 
         var coin = Zone("Coin", c, new Vector3(0, 0, 4));
-        Game.Child("Mesh", coin.transform).AddComponent<MeshRenderer>();
+        Host.Child("Mesh", coin.transform).AddComponent<MeshRenderer>();
         var clip = new AnimationClip { name = "Collected", length = 1 };
         clip.events = new[] { new AnimationEvent { functionName = "IncrementElement", time = 0.5f }, new AnimationEvent { functionName = "DestroyElement", time = 1 } };
         var controller = new RuntimeAnimatorController();
@@ -100,12 +100,12 @@ public class PramWalkTests : GameTest
         coin.AddComponent<Animator>().runtimeAnimatorController = controller;
         coin.AddComponent<Collect>();
 
-        var coins = Game.Child("Coins", c).AddComponent<Animator>().gameObject.AddComponent<ChangeCollectedObject>();
-        coins.collectReference = Game.Child("Target", coins.transform).AddComponent<RectTransform>();
+        var coins = Host.Child("Coins", c).AddComponent<Animator>().gameObject.AddComponent<ChangeCollectedObject>();
+        coins.collectReference = Host.Child("Target", coins.transform).AddComponent<RectTransform>();
         coins.formatString = "{0}";
         counter = Text("Text", coins.transform);
 
-        countdown = Game.Child("Countdown", c).AddComponent<Countdown>();
+        countdown = Host.Child("Countdown", c).AddComponent<Countdown>();
         countdown.seconds = seconds;
         countdown.text = Text("Time", countdown.transform);
         countdown.coins = Text("Coins", countdown.transform);
@@ -139,7 +139,7 @@ public class PramWalkTests : GameTest
 
     static GameObject Zone(string name, Transform parent, Vector3 position, bool trigger = true)
     {
-        var g = Game.Child(name, parent);
+        var g = Host.Child(name, parent);
         g.tag = name;
         g.transform.position = position;
         g.AddComponent<BoxCollider>().isTrigger = trigger;
@@ -153,15 +153,15 @@ public class PramWalkTests : GameTest
         SelectPram select = null;
         Engine.Scenes[Select] = () =>
         {
-            var scene = Game.SceneRoot(Select);
+            var scene = Host.SceneRoot(Select);
             var c = scene.transform.Find("Content");
             var camera = Camera(c);
-            select = Game.Child("Select", c).AddComponent<SelectPram>();
+            select = Host.Child("Select", c).AddComponent<SelectPram>();
             select.pramSelector = Viewer(c, camera, 0.1f, "red", "blue");
             select.outdoorSelector = Viewer(c, camera, 0.9f, Park, "city");
             scene.gameObject.SetActive(true);
         };
-        var buggy = Game.Child("Buggy", MySceneManager.getCurrent().transform).AddComponent<BuggyMover>();
+        var buggy = Host.Child("Buggy", MySceneManager.getCurrent().transform).AddComponent<BuggyMover>();
         buggy.sceneName = Select;
         buggy.gameObject.AddComponent<LoadSceneBuggy>().buggyMover = buggy;
         buggy.SendMessage("ActionSelected");

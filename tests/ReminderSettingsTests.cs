@@ -14,13 +14,13 @@ public class ReminderSettingsTests : GameTest
     {
         Engine.Scenes[Settings] = () =>
         {
-            var scene = Game.SceneRoot(Settings);
+            var scene = Host.SceneRoot(Settings);
             scene.gameObject.AddComponent<InputStack>();
-            Game.Child("Play", scene.transform).AddComponent<InputObject>();
-            Game.Child("Toggle", scene.transform).AddComponent<Toggle>().gameObject.AddComponent<RememberValueToggle>();
-            var sync = Game.Child("Boxes", scene.transform).AddComponent<TextBoxShowerSyncronizer>();
-            sync.box = Game.Child("Sync", sync.transform).AddComponent<TextBoxShowerSync>();
-            sync.rateBox = Game.Child("Rate", sync.transform).AddComponent<TextBoxShower>();
+            Host.Child("Play", scene.transform).AddComponent<InputObject>();
+            Host.Child("Toggle", scene.transform).AddComponent<Toggle>().gameObject.AddComponent<RememberValueToggle>();
+            var sync = Host.Child("Boxes", scene.transform).AddComponent<TextBoxShowerSyncronizer>();
+            sync.box = Host.Child("Sync", sync.transform).AddComponent<TextBoxShowerSync>();
+            sync.rateBox = Host.Child("Rate", sync.transform).AddComponent<TextBoxShower>();
             sync.box.gameObject.SetActive(false);
             sync.rateBox.gameObject.SetActive(false);
             scene.gameObject.SetActive(true);
@@ -41,7 +41,7 @@ public class ReminderSettingsTests : GameTest
         Engine.Quit();
         Engine.Reset();
         Engine.SetDataPath(dataPath);
-        Game.Setup();
+        Host.Setup();
         QualitySettings.SetQualityLevel(0);
         return StartGame();
     }

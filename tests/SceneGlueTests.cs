@@ -139,7 +139,7 @@ public class SceneGlueTests : GameTest
     {
         var toys = new GameObject("toys");
         toys.SetActive(false);
-        for (int i = 0; i < 5; i++) Game.Child("toy" + i, toys.transform).SetActive(false);
+        for (int i = 0; i < 5; i++) Host.Child("toy" + i, toys.transform).SetActive(false);
         toys.AddComponent<ShowRandom>().numberOfObjects = 3;
         toys.SetActive(true);
         Engine.Frame();

@@ -8,22 +8,22 @@ public class SceneTests : GameTest
     {
         var manager = StartGame();
         var first = MySceneManager.getCurrent();
-        Assert.Equal(Game.FirstScene, first.sceneName);
+        Assert.Equal(Host.FirstScene, first.sceneName);
         var firstFade = first.GetComponent<FadeScene>().fadeEffect;
 
-        manager.loadScene(Game.RoomScene);
+        manager.loadScene(Host.RoomScene);
         Engine.Run(1);
         Assert.InRange(firstFade.factor, 0.3f, 0.7f);
         Assert.Same(first, MySceneManager.getCurrent());
 
-        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Game.RoomScene);
+        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Host.RoomScene);
         var room = MySceneManager.getCurrent();
         Assert.True(first == null);
-        Assert.Null(GameObject.Find(Game.FirstScene));
+        Assert.Null(GameObject.Find(Host.FirstScene));
         Assert.False(room.enabled);
         Engine.Frame();
         Assert.True(room.enabled);
-        Assert.True(manager.isSceneLoaded(Game.RoomScene));
+        Assert.True(manager.isSceneLoaded(Host.RoomScene));
 
         var fade = room.GetComponent<FadeScene>().fadeEffect;
         Engine.Run(1);
@@ -45,7 +45,7 @@ public class SceneTests : GameTest
 
         Engine.Reset();
         Engine.SetDataPath(dataPath);
-        Game.Setup();
+        Host.Setup();
         StartGame();
         var again = (GameData)MySceneManager.getCurrent().data["game"].data;
         Assert.NotSame(game, again);

@@ -16,34 +16,34 @@ public class ShopTests : GameTest
     public ShopTests()
     {
         var shop = ((GameObject)Engine.Resources["shop"]).transform;
-        var crib = Game.Child("crib", shop).AddComponent<ShopEntry>();
+        var crib = Host.Child("crib", shop).AddComponent<ShopEntry>();
         crib.index = "crib";
         crib.androidId = Crib;
-        var milk = Game.Child("milk", shop).AddComponent<ShopEntry>();
+        var milk = Host.Child("milk", shop).AddComponent<ShopEntry>();
         milk.androidId = Milk;
         milk.consumable = true;
         Engine.Scenes[Store] = () =>
         {
-            var scene = Game.SceneRoot(Store);
+            var scene = Host.SceneRoot(Store);
             scene.gameObject.AddComponent<InputStack>();
             scene.gameObject.AddComponent<Sequence>();
-            Game.Child("Camera", scene.transform).AddComponent<Camera>().gameObject.tag = "MainCamera";
-            var store = Game.Child("Store", scene.transform);
+            Host.Child("Camera", scene.transform).AddComponent<Camera>().gameObject.tag = "MainCamera";
+            var store = Host.Child("Store", scene.transform);
             var clip = new AnimationClip { name = "open", length = 0.5f };
             store.AddComponent<Animation>().AddClip(clip, clip.name);
             store.AddComponent<PlayAnimation>().clip = clip;
             var loader = store.AddComponent<ShopLoader>();
             loader.scene = scene;
-            loader.textBox = Game.Child("NoStore", scene.transform).AddComponent<TextBoxShower>();
+            loader.textBox = Host.Child("NoStore", scene.transform).AddComponent<TextBoxShower>();
             loader.textBox.gameObject.SetActive(false);
-            var reference = Game.Child("Shelf", scene.transform).AddComponent<ButtonPositioningReference>();
+            var reference = Host.Child("Shelf", scene.transform).AddComponent<ButtonPositioningReference>();
             reference.transform.position = new Vector3(1, 0, 10);
-            reference.button = Game.Child("BuyButton", scene.transform).AddComponent<MyButton>();
+            reference.button = Host.Child("BuyButton", scene.transform).AddComponent<MyButton>();
             loader.buttons = new[] { reference };
             var buy = reference.button.gameObject.AddComponent<BuyAction>();
             loader.inputObjects = new[] { buy.gameObject.AddComponent<InputObject>() };
-            Game.Child("Restore", scene.transform).AddComponent<RestorePurchases>().errorMessageRef = "store_restore_error";
-            var viewer = Game.Child("Viewer", scene.transform);
+            Host.Child("Restore", scene.transform).AddComponent<RestorePurchases>().errorMessageRef = "store_restore_error";
+            var viewer = Host.Child("Viewer", scene.transform);
             viewer.SetActive(false);
             viewer.AddComponent<ObjectViewer>().buyMode = true;
             Item("dress", 20, false, scene);
@@ -56,7 +56,7 @@ public class ShopTests : GameTest
 
     static ObjectViewerInfo Item(string name, int coins, bool consumable, SwapScene scene)
     {
-        var info = Game.Child("Item " + name, scene.transform).AddComponent<ObjectViewerInfo>();
+        var info = Host.Child("Item " + name, scene.transform).AddComponent<ObjectViewerInfo>();
         info.index = name;
         info.coinPrice = coins;
         info.consumable = consumable;

@@ -30,7 +30,7 @@ public class VisualTests : GameTest
     {
         var frame = new GameObject("Frame");
         frame.AddComponent<Animator>();
-        var image = Game.Child("Photo", frame.transform);
+        var image = Host.Child("Photo", frame.transform);
         image.AddComponent<RawImage>();
         ((RectTransform)image.transform).sizeDelta = new Vector2(200, 200);
         image.transform.position = new Vector3(640, 360, 0);
@@ -123,12 +123,12 @@ public class VisualTests : GameTest
 
     static ManageSpriteInScene PopUp(Transform parent, float time)
     {
-        var g = Game.Child("PopUp", parent);
+        var g = Host.Child("PopUp", parent);
         g.SetActive(false);
         g.AddComponent<SpriteRenderer>();
         var sprite = g.AddComponent<ManageSpriteInScene>();
         sprite.time = time;
-        Game.Child("Text", g.transform).AddComponent<ManageTextWithSprite>();
+        Host.Child("Text", g.transform).AddComponent<ManageTextWithSprite>();
         return sprite;
     }
 
@@ -153,10 +153,10 @@ public class VisualTests : GameTest
     {
         StartGame();
         Camera(new Vector3(0, 0, -10));
-        var group = Game.Child("Group", MySceneManager.getCurrent().transform).AddComponent<TouchSpriteManager>();
+        var group = Host.Child("Group", MySceneManager.getCurrent().transform).AddComponent<TouchSpriteManager>();
         var sprite = PopUp(group.transform, -1);
         var acted = 0;
-        var target = Game.Child("Target", group.transform).AddComponent<SpriteActionEvent>();
+        var target = Host.Child("Target", group.transform).AddComponent<SpriteActionEvent>();
         target.action.AddListener(() => acted++);
         sprite.gameObject.AddComponent<BoxCollider>();
         sprite.gameObject.AddComponent<InputObject>();
