@@ -92,9 +92,9 @@ public class RockingChairAction : MonoBehaviour
 
     protected void startPlayAnimation(bool reverse)
     {
-        // Stopping by name only affects coroutines started by name, so a coroutine started from an
-        // IEnumerator keeps running.
-        StopCoroutine("animate");
+        // Stops the physics loop, which start() runs by name; start and stop, run from an
+        // IEnumerator, are stopped below.
+        StopCoroutine("anim");
         if (!reverse) return;
         if (currentAnimation != null) StopCoroutine(currentAnimation);
         currentAnimation = stop();
