@@ -6,7 +6,10 @@ using System;
 [Serializable]
 public class RoomData : BaseData
 {
+    public bool quiltExpanded;
+
     protected override void dataStream()
     {
+        dataBool(ref quiltExpanded, "quiltExpanded");
     }
 }

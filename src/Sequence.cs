@@ -1,9 +1,41 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Runs the scene's sequences of steps; tutorial is set while the tutorial runs.
+/// Runs the scene's sequences of steps; tutorial is set while the tutorial runs. A sequence run
+/// withBack can be left with the back button: its steps stop and it ends at once.
 /// </summary>
-public class Sequence : MonoBehaviour
+public class Sequence : MonoBehaviour, IBackStack
 {
     public bool tutorial;
+    public bool withBack;
+
+    protected HelpAction helpAction;
+
+    /// <summary>
+    /// Runs the steps one after the other, each from its start to its end, then tells helpAction.
+    /// </summary>
+    public void executeActions(SequenceAction[] actions, HelpAction helpAction)
+    {
+        this.helpAction = helpAction;
+        if (withBack)
+            BackStack.getBackStack().addToStack(this);
+        StartCoroutine(execute(actions));
+    }
+
+    protected IEnumerator execute(SequenceAction[] actions)
+    {
+        SwapScene scene = SwapScene.GetScene(transform);
+        foreach (SequenceAction action in actions)
+            yield return StartCoroutine(action.act(scene));
+        BackStack.getBackStack().removeElement(this);
+        helpAction.terminated();
+    }
+
+    public bool back()
+    {
+        StopAllCoroutines();
+        helpAction.terminated();
+        return true;
+    }
 }

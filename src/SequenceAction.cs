@@ -1,6 +1,17 @@
 using UnityEngine;
 using System.Collections;
 
+/// <summary>
+/// A step of a sequence: act runs it over frames. Steps on one object run by order, lowest first.
+/// </summary>
+public abstract class SequenceAction : MonoBehaviour {
+
+	public int order;
+
+	public abstract IEnumerator act(SwapScene scene);
+
+}
+
 [RequireComponent (typeof (GUITexture))]
 public class SequenceNewHand : SequenceAction {
     

@@ -103,7 +103,9 @@ namespace UnityEngine
         public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
         public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
         public Rect pixelRect { get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); } }
-        public float aspect { get { return pixelHeight == 0 ? 1 : (float)pixelWidth / pixelHeight; } }
+        float? aspectSet;
+        /// <summary>The view's width over its height; once set it keeps the value set.</summary>
+        public float aspect { get { return aspectSet ?? (pixelHeight == 0 ? 1 : (float)pixelWidth / pixelHeight); } set { aspectSet = value; } }
 
         /// <summary>Half extents of the view at distance 1 (perspective) or at any distance (orthographic).</summary>
         Vector2 HalfView(float distance)
