@@ -1,0 +1,285 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HelpTests : GameTest
+{
+    static readonly Vector2 corner = new Vector2(128, 72);
+
+    class Swapped : MonoBehaviour
+    {
+        public bool swapped;
+        void swapWithMessage() { swapped = true; }
+    }
+
+    /// <summary>A room with a Sequence, a GUIInfo and objectives; "bath" is today's but not in its hours.</summary>
+    static SwapScene Room()
+    {
+        var scene = Game.SceneRoot(Game.RoomScene);
+        scene.gameObject.AddComponent<Sequence>();
+        Game.Child("GUI", scene.transform).AddComponent<GUIInfo>();
+        var m = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        var bath = Game.Child("Bath", m.transform).AddComponent<Objective>();
+        bath.objectiveName = "bath";
+        bath.dynamic = true;
+        bath.endingHour = 0;
+        scene.objectiveManager = m;
+        scene.gameObject.SetActive(true);
+        Engine.Frame();
+        return scene;
+    }
+
+    /// <summary>The help button in the corner over the elements; it hides "Bars" while a help runs.</summary>
+    static HelpAction Help(params HelpElement[] elements)
+    {
+        var g = Game.Child("Help", SwapScene.GetScene().transform);
+        g.SetActive(false);
+        g.transform.position = new Vector3(0.1f, 0.1f, 0);
+        g.transform.localScale = new Vector3(0, 0, 1);
+        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
+        g.AddComponent<InputObject>();
+        g.AddComponent<MyButton>();
+        g.AddComponent<ButtonInput>();
+        var help = g.AddComponent<HelpAction>();
+        help.elements = elements;
+        help.disableDuringHelp = new[] { Game.Child("Bars", g.transform.parent) };
+        g.SetActive(true);
+        return help;
+    }
+
+    static ObjectiveHelp Element(int priority, Objective objective = null)
+    {
+        var e = Game.Child("Element", SwapScene.GetScene().transform).AddComponent<ObjectiveHelp>();
+        e.sequence = SwapScene.GetScene().GetComponent<Sequence>();
+        e.priority = priority;
+        e.objective = objective;
+        return e;
+    }
+
+    static T Step<T>(Component on, int order) where T : SequenceAction
+    {
+        var s = on.gameObject.AddComponent<T>();
+        s.order = order;
+        return s;
+    }
+
+    static void Finger(Vector2 at, TouchPhase phase)
+    {
+        Engine.SetTouches(new Touch(0, at, phase));
+        Engine.Frame();
+    }
+
+    static void Tap()
+    {
+        Finger(corner, TouchPhase.Began);
+        Finger(corner, TouchPhase.Ended);
+        Engine.SetTouches();
+        Engine.Frame();
+    }
+
+    static bool DrLive() { return SwapScene.GetScene().GetComponentInChildren<GUIInfo>().drLive; }
+
+    [Fact]
+    public void HelpButtonRunsItsStepsInOrderToTheEnd()
+    {
+        Room();
+        var e = Element(0);
+        var wait = Step<SequenceWait>(e, 1);
+        var play = Step<SequencePlayAnimation>(e, 0);
+        play.target = e.gameObject.AddComponent<Animation>();
+        play.clip = new AnimationClip { name = "wave", length = 1 };
+        play.target.AddClip(play.clip, "wave");
+        play.wait = true;
+        var help = Help(e);
+        var hidden = help.disableDuringHelp[0];
+
+        Tap();
+        Assert.True(DrLive());
+        Assert.False(hidden.activeSelf);
+        Assert.True(play.target.IsPlaying("wave"));
+        Engine.Run(1.2f);
+        Assert.True(DrLive());
+        wait.terminated = true;
+        Engine.Frame();
+        Assert.False(DrLive());
+        Assert.True(hidden.activeSelf && help.executed);
+        Assert.False(help.GetComponent<ButtonInput>().clicked || help.GetComponent<MyButton>().pressed);
+    }
+
+    [Fact]
+    public void HelpPicksTheHighestUsablePriorityAndBackEndsIt()
+    {
+        var scene = Room();
+        var bath = scene.objectiveManager.objectives["bath"];
+        var elements = new[] { Element(2, bath), Element(1), Element(0) };
+        var marks = new MonoBehaviour[3];
+        for (int i = 0; i < 3; i++)
+        {
+            marks[i] = elements[i].gameObject.AddComponent<Reference>();
+            marks[i].enabled = false;
+            Step<SequenceWait>(elements[i], 0).enableWhileWait = new[] { marks[i] };
+        }
+        var help = Help(elements);
+
+        Tap();
+        help.ShowElement(elements[2]);
+        Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(marks, m => m.enabled));
+
+        BackStack.getBackStack().goBack();
+        Assert.False(DrLive());
+        Assert.True(help.executed && !help.GetComponent<ButtonInput>().clicked);
+    }
+
+    [Fact]
+    public void TutorialHandOnTheBarHidesWhileTouchedAndTheOpenedBarEndsTheStep()
+    {
+        var scene = Room();
+        var bar = Game.Child("Bar", scene.transform);
+        bar.AddComponent<InputObject>();
+        bar.AddComponent<DropAreaRect>().rect = new Rect(500, 300, 200, 400);
+        var info = bar.AddComponent<BarDragInfo>();
+        info.area = new Rect(500, 300, 200, 400);
+        info.expansion = 0;
+        var g = Game.Child("Hand", scene.transform);
+        g.AddComponent<RectTransform>();
+        g.AddComponent<Image>();
+        var hand = g.AddComponent<HandDragBar>();
+        hand.bar = info;
+        hand.hideWhenDragBar = hand.signalExpansion = true;
+        var e = Element(0);
+        Step<SequenceExpandBar>(e, 0).hand = hand;
+        Help(e);
+
+        Tap();
+        Engine.Run(0.5f);
+        Assert.True(hand.visible);
+        Assert.InRange(hand.position.y, 400, 600);
+        Finger(new Vector2(600, 650), TouchPhase.Began);
+        Finger(new Vector2(600, 400), TouchPhase.Moved);
+        Engine.Run(0.5f);
+        Assert.False(hand.visible);
+        Assert.True(DrLive());
+        Finger(new Vector2(600, 400), TouchPhase.Ended);
+        Engine.SetTouches();
+        Engine.Run(0.5f);
+        Assert.Equal(1, info.expansion);
+        Assert.False(hand.visible);
+        Assert.False(DrLive());
+    }
+
+    [Fact]
+    public void HelpSlidesGoOnWithATouchAndEndAfterTheLast()
+    {
+        var slides = Game.Child("Slides", Room().transform).AddComponent<HelpSlides>();
+        var button = slides.gameObject.AddComponent<ButtonInput>();
+        slides.slides = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var g = slides.slides[i] = Game.Child("Slide" + i, slides.transform);
+            g.SetActive(false);
+            g.AddComponent<GUITexture>().pixelInset = new Rect(0, 0, 1280, 720);
+            g.AddComponent<InputObject>();
+            g.AddComponent<NextSlide>();
+        }
+        button.act();
+        Assert.True(slides.slides[0].activeSelf);
+        Tap();
+        Assert.True(!slides.slides[0].activeSelf && slides.slides[1].activeSelf);
+        Tap();
+        Assert.False(slides.slides[1].activeSelf || button.clicked);
+        slides.actived = false;
+        button.act();
+        Assert.False(slides.slides[0].activeSelf);
+    }
+
+    [Fact]
+    public void SlidesShowInOrderAndBackClosesThem()
+    {
+        var scene = Room();
+        var textures = new[] { new Texture2D(4, 4), new Texture2D(8, 8) };
+        for (int i = 0; i < 2; i++) Engine.Resources["slide" + i] = textures[i];
+        var g = Game.Child("Slides", scene.transform);
+        g.SetActive(false);
+        var c = new RuntimeAnimatorController();
+        c.AddState("Slide", 1, true);
+        c.AddState("Closing", 0.2f, false, ScriptableObject.CreateInstance<HideAfter>());
+        c.AddState("Closed");
+        c.AddTransition("Slide", "Closing", "Click", "Last");
+        c.AddTransition("Closing", "Closed", 1);
+        g.AddComponent<Animator>().runtimeAnimatorController = c;
+        g.AddComponent<Button>();
+        var slides = g.AddComponent<SlidesController>();
+        slides.slide = Game.Child("Slide", g.transform).AddComponent<Image>();
+        slides.previousSlide = Game.Child("Previous", g.transform).AddComponent<Image>();
+        var list = Game.Child("Book", scene.transform).AddComponent<SlidesList>();
+        list.controller = slides;
+        list.slides = new[] { "slide0", "slide1" };
+        Engine.Frame();
+
+        list.GetComponent<Button>().onClick.Invoke();
+        Engine.Frame();
+        Assert.Same(textures[0], slides.slide.sprite.texture);
+        g.GetComponent<Button>().onClick.Invoke();
+        Engine.Frame();
+        Assert.Same(textures[1], slides.slide.sprite.texture);
+        Assert.Same(textures[0], slides.previousSlide.sprite.texture);
+
+        BackStack.getBackStack().goBack();
+        Engine.Run(0.5f);
+        Assert.False(g.activeSelf);
+        Assert.True(slides.slide.sprite == null);
+    }
+
+    [Fact]
+    public void VideoPanelOpensTheUsableVideoPlaysItAndReactsToItsEnd()
+    {
+        var scene = Room();
+        MediaPlayerCtrl.VideoLengths["bath.mp4"] = 2;
+        var g = Game.Child("Video", scene.transform);
+        g.SetActive(false);
+        var c = new RuntimeAnimatorController();
+        c.AddState("Hidden");
+        c.AddState("Shown", 1, true);
+        c.AddState("Ended", 1, true);
+        var hide = ScriptableObject.CreateInstance<SendMessageInBehaviour>();
+        hide.messageOnEntering = "Hide";
+        c.AddState("Closed", 1, false, hide);
+        c.AddTransition("Hidden", "Shown", "Show");
+        c.AddTransition("Shown", "Ended", "Ended");
+        c.AddTransition(null, "Closed", "Hide");
+        var animator = g.AddComponent<Animator>();
+        animator.runtimeAnimatorController = c;
+        var player = Game.Child("Frame", g.transform).AddComponent<MediaPlayerCtrl>();
+        player.m_bAutoPlay = false;
+        var atEnd = player.gameObject.AddComponent<TriggerAtVideoEnd>();
+        atEnd.animator = animator;
+        atEnd.trigger = "Done";
+        player.gameObject.AddComponent<SwapAfterVideo>();
+        var panel = g.AddComponent<VideoSlidesController>();
+        panel.videoFrame = player;
+        panel.title = Game.Child("Title", g.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        var swapped = g.AddComponent<Swapped>();
+        var setup = Game.Child("Setup", scene.transform).AddComponent<SetupVideoSlides>();
+        setup.videoSlideController = panel;
+        setup.slides = new[]
+        {
+            new SetupVideoSlides.VideoSlide { title = "store_buy_coins", video = "other.mp4", objective = scene.objectiveManager.objectives["bath"] },
+            new SetupVideoSlides.VideoSlide { title = "store_buy_money", video = "bath.mp4" },
+        };
+
+        setup.Setup();
+        panel.Play();
+        Engine.Run(0.5f);
+        Assert.Equal("Buy", panel.title.text);
+        Assert.Equal("bath.mp4", player.m_strFileName);
+        Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player.GetCurrentState());
+        Engine.Run(2);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Ended"));
+        Assert.True(animator.GetBool("Done"));
+        Assert.True(swapped.swapped);
+
+        BackStack.getBackStack().goBack();
+        Engine.Run(0.2f);
+        Assert.False(g.activeSelf);
+    }
+}
