@@ -171,7 +171,7 @@ public class Talk : MonoBehaviour, DragGesture.IDragGesture
         if (DontTalk())
         {
             state.talk = false;
-            if(state.talk)
+            if(baby.state.talk)
                 baby.state = state;
             return;
         }
