@@ -6,7 +6,7 @@ using UnityEngine;
 /// The start: does Unity's part and no more. It fills Resources with the prefabs the game loads by
 /// name, registers the scenes built in code, loads the first scene and runs frames.
 /// </summary>
-public static class Game
+public static class Host
 {
     public const string FirstScene = "Loader";
     public const string NewGameScene = "newAccount";
@@ -58,6 +58,8 @@ public static class Game
             System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "translations.txt")));
         Prefab<PlayGames>("playGames").clientIdGold = "local-client";
         Prefab<Shop>("shop").objectsDataString = "objects";
+        var box = Prefab<Box.Plain>("Box.Plain");
+        box.text = Child("Text", box.transform).AddComponent<TMPro.TextMeshProUGUI>();
         Prefab<InputDispatcher>("TouchManager");
         var input = Prefab<InputManager>("input");
         input.dispatcher = input.gameObject.AddComponent<InputDispatcher>();

@@ -15,11 +15,11 @@ public class HelpTests : GameTest
     /// <summary>A room with a Sequence, a GUIInfo and objectives; "bath" is today's but not in its hours.</summary>
     static SwapScene Room()
     {
-        var scene = Game.SceneRoot(Game.RoomScene);
+        var scene = Host.SceneRoot(Host.RoomScene);
         scene.gameObject.AddComponent<Sequence>();
-        Game.Child("GUI", scene.transform).AddComponent<GUIInfo>();
-        var m = Game.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
-        var bath = Game.Child("Bath", m.transform).AddComponent<Objective>();
+        Host.Child("GUI", scene.transform).AddComponent<GUIInfo>();
+        var m = Host.Child("Objectives", scene.transform).AddComponent<ObjectiveManager>();
+        var bath = Host.Child("Bath", m.transform).AddComponent<Objective>();
         bath.objectiveName = "bath";
         bath.dynamic = true;
         bath.endingHour = 0;
@@ -32,7 +32,7 @@ public class HelpTests : GameTest
     /// <summary>The help button in the corner over the elements; it hides "Bars" while a help runs.</summary>
     static HelpAction Help(params HelpElement[] elements)
     {
-        var g = Game.Child("Help", SwapScene.GetScene().transform);
+        var g = Host.Child("Help", SwapScene.GetScene().transform);
         g.SetActive(false);
         g.transform.position = new Vector3(0.1f, 0.1f, 0);
         g.transform.localScale = new Vector3(0, 0, 1);
@@ -42,14 +42,14 @@ public class HelpTests : GameTest
         g.AddComponent<ButtonInput>();
         var help = g.AddComponent<HelpAction>();
         help.elements = elements;
-        help.disableDuringHelp = new[] { Game.Child("Bars", g.transform.parent) };
+        help.disableDuringHelp = new[] { Host.Child("Bars", g.transform.parent) };
         g.SetActive(true);
         return help;
     }
 
     static ObjectiveHelp Element(int priority, Objective objective = null)
     {
-        var e = Game.Child("Element", SwapScene.GetScene().transform).AddComponent<ObjectiveHelp>();
+        var e = Host.Child("Element", SwapScene.GetScene().transform).AddComponent<ObjectiveHelp>();
         e.sequence = SwapScene.GetScene().GetComponent<Sequence>();
         e.priority = priority;
         e.objective = objective;
@@ -134,13 +134,13 @@ public class HelpTests : GameTest
     public void TutorialHandOnTheBarHidesWhileTouchedAndTheOpenedBarEndsTheStep()
     {
         var scene = Room();
-        var bar = Game.Child("Bar", scene.transform);
+        var bar = Host.Child("Bar", scene.transform);
         bar.AddComponent<InputObject>();
         bar.AddComponent<DropAreaRect>().rect = new Rect(500, 300, 200, 400);
         var info = bar.AddComponent<BarDragInfo>();
         info.area = new Rect(500, 300, 200, 400);
         info.expansion = 0;
-        var g = Game.Child("Hand", scene.transform);
+        var g = Host.Child("Hand", scene.transform);
         g.AddComponent<RectTransform>();
         g.AddComponent<Image>();
         var hand = g.AddComponent<HandDragBar>();
@@ -170,12 +170,12 @@ public class HelpTests : GameTest
     [Fact]
     public void HelpSlidesGoOnWithATouchAndEndAfterTheLast()
     {
-        var slides = Game.Child("Slides", Room().transform).AddComponent<HelpSlides>();
+        var slides = Host.Child("Slides", Room().transform).AddComponent<HelpSlides>();
         var button = slides.gameObject.AddComponent<ButtonInput>();
         slides.slides = new GameObject[2];
         for (int i = 0; i < 2; i++)
         {
-            var g = slides.slides[i] = Game.Child("Slide" + i, slides.transform);
+            var g = slides.slides[i] = Host.Child("Slide" + i, slides.transform);
             g.SetActive(false);
             g.AddComponent<GUITexture>().pixelInset = new Rect(0, 0, 1280, 720);
             g.AddComponent<InputObject>();
@@ -198,7 +198,7 @@ public class HelpTests : GameTest
         var scene = Room();
         var textures = new[] { new Texture2D(4, 4), new Texture2D(8, 8) };
         for (int i = 0; i < 2; i++) Engine.Resources["slide" + i] = textures[i];
-        var g = Game.Child("Slides", scene.transform);
+        var g = Host.Child("Slides", scene.transform);
         g.SetActive(false);
         var c = new RuntimeAnimatorController();
         c.AddState("Slide", 1, true);
@@ -209,9 +209,9 @@ public class HelpTests : GameTest
         g.AddComponent<Animator>().runtimeAnimatorController = c;
         g.AddComponent<Button>();
         var slides = g.AddComponent<SlidesController>();
-        slides.slide = Game.Child("Slide", g.transform).AddComponent<Image>();
-        slides.previousSlide = Game.Child("Previous", g.transform).AddComponent<Image>();
-        var list = Game.Child("Book", scene.transform).AddComponent<SlidesList>();
+        slides.slide = Host.Child("Slide", g.transform).AddComponent<Image>();
+        slides.previousSlide = Host.Child("Previous", g.transform).AddComponent<Image>();
+        var list = Host.Child("Book", scene.transform).AddComponent<SlidesList>();
         list.controller = slides;
         list.slides = new[] { "slide0", "slide1" };
         Engine.Frame();
@@ -235,7 +235,7 @@ public class HelpTests : GameTest
     {
         var scene = Room();
         MediaPlayerCtrl.VideoLengths["bath.mp4"] = 2;
-        var g = Game.Child("Video", scene.transform);
+        var g = Host.Child("Video", scene.transform);
         g.SetActive(false);
         var c = new RuntimeAnimatorController();
         c.AddState("Hidden");
@@ -249,7 +249,7 @@ public class HelpTests : GameTest
         c.AddTransition(null, "Closed", "Hide");
         var animator = g.AddComponent<Animator>();
         animator.runtimeAnimatorController = c;
-        var player = Game.Child("Frame", g.transform).AddComponent<MediaPlayerCtrl>();
+        var player = Host.Child("Frame", g.transform).AddComponent<MediaPlayerCtrl>();
         player.m_bAutoPlay = false;
         var atEnd = player.gameObject.AddComponent<TriggerAtVideoEnd>();
         atEnd.animator = animator;
@@ -257,9 +257,9 @@ public class HelpTests : GameTest
         player.gameObject.AddComponent<SwapAfterVideo>();
         var panel = g.AddComponent<VideoSlidesController>();
         panel.videoFrame = player;
-        panel.title = Game.Child("Title", g.transform).AddComponent<TMPro.TextMeshProUGUI>();
+        panel.title = Host.Child("Title", g.transform).AddComponent<TMPro.TextMeshProUGUI>();
         var swapped = g.AddComponent<Swapped>();
-        var setup = Game.Child("Setup", scene.transform).AddComponent<SetupVideoSlides>();
+        var setup = Host.Child("Setup", scene.transform).AddComponent<SetupVideoSlides>();
         setup.videoSlideController = panel;
         setup.slides = new[]
         {
