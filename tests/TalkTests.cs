@@ -114,7 +114,12 @@ public class TalkTests : GameTest
         Assert.Equal(0, Data().talkingAbility);
         Assert.False(Objective().done);
 
-        baby.state = new CharacterBase.State { pacifier = true };
+        Hold(1);
+        Engine.Run(2.1f);
+        Assert.True(baby.state.talk);
+        baby.state = new CharacterBase.State { talk = true, pacifier = true };
+        Engine.Frame();
+        Assert.False(baby.state.talk);
         Hold(1);
         Assert.False(source.isPlaying);
         Engine.Run(4);
