@@ -14,7 +14,7 @@ public class SlidesList : MonoBehaviour {
     public void ShowSlides() {
         // With an objective set, the slides show only while it is among the current dynamic
         // objectives.
-        if (objective != null && !SwapScene.GetScene(this.transform).objectiveManager.currentDynamicObjectives.Select(o => o.objectiveName).Contains(objective.name)) {
+        if (objective != null && !SwapScene.GetScene(this.transform).objectiveManager.currentDynamicObjectives.Select(o => o.objectiveName).Contains(objective.objectiveName)) {
             return;
         }
         controller.Show(slides);
