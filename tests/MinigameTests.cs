@@ -158,4 +158,39 @@ public class MinigameTests : GameTest
         Assert.True(objective.done && chair.coins.All(c => c.gameObject.activeSelf));
         Assert.Equal(0, monitor.extraPoints);
     }
+
+    [Fact]
+    public void MinigameModeKeepsTheListedInputsAndCollapsesTheBarsUntilBack()
+    {
+        RockingRoom();
+        var bar = Host.Child("Bar", scene.transform).AddComponent<BarDragInfo>();
+        var help = Host.Child("Help", scene.transform).AddComponent<HelpAction>();
+        var g = Host.Child("Minigame", scene.transform);
+        var use = g.AddComponent<PlayAnimationUse>();
+        var minigame = g.AddComponent<MinigameAction>();
+        minigame.child = cradle;
+        minigame.fadeCamera = scene.transform.Find("Fade").GetComponent<FullscreenFade>();
+        minigame.bars = new[] { bar };
+        minigame.helpAction = help;
+        minigame.inputActives = new[] { kept };
+        int started = 0, stopped = 0;
+        minigame.onStart.AddListener(() => started++);
+        minigame.onStop.AddListener(() => stopped++);
+        Engine.Frame();
+
+        use.act();
+        Engine.Run(0.5f);
+        Assert.True(kept.enabled && !other.enabled);
+        BackStack.getBackStack().goBack();
+        Engine.Run(2);
+        Assert.Equal(0, bar.expansion);
+        Assert.True(started == 1 && !help.actived && !other.enabled);
+        Assert.Equal(0, minigame.fadeCamera.factor);
+
+        BackStack.getBackStack().goBack();
+        Engine.Run(2.2f);
+        Assert.Equal(1, bar.expansion);
+        Assert.True(stopped == 1 && help.actived && other.enabled && kept.enabled);
+        Assert.Equal(0, minigame.fadeCamera.factor);
+    }
 }
