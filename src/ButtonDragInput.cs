@@ -1,16 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// A button of a bar: a tap clicks it, a drag on it drags the bar.
+/// A button of a bar: a tap clicks it; dragged out and let go over a drop area, the item it gives
+/// now (its InputHighlighterButton's kinds) is dropped there.
 /// </summary>
 public class ButtonDragInput : ButtonInput, DragGesture.IDragGesture
 {
     public void drag(DragGesture.DragInfo info)
     {
-        var bar = GetComponentInParent<BarDragInfo>();
-        if (bar != null)
+        var highlighter = GetComponent<InputHighlighterButton>();
+        if (!info.stop || highlighter == null || highlighter.properties == null)
         {
-            ((DragGesture.IDragGesture)bar).drag(info);
+            return;
+        }
+        var area = DropArea.at(info.endPos);
+        if (area != null)
+        {
+            area.drop(highlighter.properties);
         }
     }
 }

@@ -38,7 +38,7 @@ public class InputDispatcher : MonoBehaviour
         return o != null && o.isActiveAndEnabled && !o.locked;
     }
 
-    protected static bool inRect(InputObject o, Vector2 position)
+    protected static bool inRect(Component o, Vector2 position)
     {
         var area = o.GetComponent<DropAreaRect>();
         if (area != null && area.rect.Contains(position))
@@ -50,11 +50,12 @@ public class InputDispatcher : MonoBehaviour
     }
 
     /// <summary>
-    /// Screen rects first, the nearest; then the first collider the main camera's ray hits.
+    /// The usable T at a screen point: screen rects first, the nearest; then the first collider
+    /// the main camera's ray hits.
     /// </summary>
-    public static InputObject find(Vector2 position)
+    public static T find<T>(Vector2 position, System.Func<T, bool> usable) where T : Behaviour
     {
-        var onScreen = FindObjectsOfType<InputObject>().Where(o => usable(o) && inRect(o, position))
+        var onScreen = FindObjectsOfType<T>().Where(o => usable(o) && inRect(o, position))
             .OrderByDescending(o => o.transform.position.z).FirstOrDefault();
         if (onScreen != null)
         {
@@ -64,8 +65,8 @@ public class InputDispatcher : MonoBehaviour
         RaycastHit hit;
         if (camera != null && Physics.Raycast(camera.ScreenPointToRay(position), out hit))
         {
-            var o = hit.collider.GetComponentInParent<InputObject>();
-            if (usable(o))
+            var o = hit.collider.GetComponentInParent<T>();
+            if (o != null && usable(o))
             {
                 return o;
             }
@@ -87,7 +88,7 @@ public class InputDispatcher : MonoBehaviour
             pressed = true;
             moved = false;
             startPos = position;
-            target = find(position);
+            target = find<InputObject>(position, usable);
             setCurrent(target);
             drag(true, false, position);
         }

@@ -221,17 +221,24 @@ public class ObjectiveTests : GameTest
             p.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
             button.progressiveTexture = p.AddComponent<ProgressiveTexture>();
             button.guiInfo = scene.gameObject.AddComponent<GUIInfo>();
+            button.gameObject.AddComponent<DropArea>();
+            button.gameObject.AddComponent<DropAreaRect>().rect = new Rect(500, 300, 200, 100);
+            var give = C("Give", scene);
+            give.AddComponent<InputObject>();
+            give.AddComponent<DropAreaRect>().rect = new Rect(0, 0, 100, 100);
+            give.AddComponent<ButtonDragInput>();
+            give.AddComponent<InputHighlighterButton>().properties = new[] { InputHighlighterButton.DraggingType.Illness };
         });
         var baby = Object.FindObjectOfType<CharacterBase>();
         Func<bool> ill = () => button.illnessButton.gameObject.activeSelf && !button.normalButton.gameObject.activeSelf;
         Assert.True(ill() && baby.state.illness && baby.GetComponent<Animator>().GetInteger("disease") == 1);
 
-        button.act();
+        Touch(new Vector2(50, 50), new Vector2(600, 350));
         m.data.cureStart = DateTime.Now.AddHours(-2);
         Engine.Frame();
         Assert.Equal(0f, button.progressiveTexture.factor);
         button.viewer.centralObject = 1;
-        button.act();
+        Touch(new Vector2(50, 50), new Vector2(600, 350));
         m.data.cureStart = DateTime.Now.AddMinutes(-30);
         Engine.Frame();
         Assert.InRange(button.progressiveTexture.factor, 0.49f, 0.51f);
