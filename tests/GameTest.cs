@@ -27,6 +27,21 @@ public abstract class GameTest : IDisposable
         return MySceneManager.getManager();
     }
 
+    /// <summary>
+    /// An inactive button taking touches at (x, y) of the screen, size pixels square; the caller
+    /// adds its parts and activates it.
+    /// </summary>
+    protected static GameObject ScreenButton(string name, Transform parent, float x, float y, float size)
+    {
+        var g = Host.Child(name, parent);
+        g.SetActive(false);
+        g.transform.position = new Vector3(x, y, 0);
+        g.transform.localScale = new Vector3(0, 0, 1);
+        g.AddComponent<GUITexture>().pixelInset = new Rect(-size / 2, -size / 2, size, size);
+        g.AddComponent<InputObject>();
+        return g;
+    }
+
     protected static void RunUntil(Func<bool> condition, float maxSeconds = 30)
     {
         float end = Time.unscaledTime + maxSeconds;

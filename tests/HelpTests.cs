@@ -32,12 +32,7 @@ public class HelpTests : GameTest
     /// <summary>The help button in the corner over the elements; it hides "Bars" while a help runs.</summary>
     static HelpAction Help(params HelpElement[] elements)
     {
-        var g = Host.Child("Help", SwapScene.GetScene().transform);
-        g.SetActive(false);
-        g.transform.position = new Vector3(0.1f, 0.1f, 0);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
-        g.AddComponent<InputObject>();
+        var g = ScreenButton("Help", SwapScene.GetScene().transform, 0.1f, 0.1f, 80);
         g.AddComponent<MyButton>();
         g.AddComponent<ButtonInput>();
         var help = g.AddComponent<HelpAction>();

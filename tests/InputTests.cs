@@ -9,12 +9,7 @@ public class InputTests : GameTest
     /// <summary>A PushableGUI button loading the room, in the middle of the screen.</summary>
     static void Button(SwapScene scene)
     {
-        var g = Host.Child("Play", scene.transform);
-        g.SetActive(false);
-        g.transform.position = new Vector3(0.5f, 0.5f, 1);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-50, -50, 100, 100);
-        g.AddComponent<InputObject>();
+        var g = ScreenButton("Play", scene.transform, 0.5f, 0.5f, 100);
         g.AddComponent<PushableGUI>();
         g.AddComponent<LoadScene>().sceneName = Host.RoomScene;
         g.SetActive(true);

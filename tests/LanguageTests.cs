@@ -17,12 +17,7 @@ public class LanguageTests : GameTest
     /// <summary>A PushableGUI text in the middle of the screen choosing the language.</summary>
     static SelectableText LanguageButton(string language)
     {
-        var g = Host.Child(language, MySceneManager.getCurrent().transform);
-        g.SetActive(false);
-        g.transform.position = new Vector3(0.5f, 0.5f, 1);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-50, -50, 100, 100);
-        g.AddComponent<InputObject>();
+        var g = ScreenButton(language, MySceneManager.getCurrent().transform, 0.5f, 0.5f, 100);
         g.AddComponent<PushableGUI>();
         g.AddComponent<TextMeshPro>();
         g.AddComponent<SelectLanguage>().language = language;

@@ -27,12 +27,7 @@ public class ObjectViewerTests : GameTest
         var scene = MySceneManager.getCurrent();
         var camera = Host.Child("Camera", scene.transform);
         camera.tag = "MainCamera";
-        var g = Host.Child("Closet", scene.transform);
-        g.SetActive(false);
-        g.transform.position = new Vector3(0.1f, 0.1f, 0);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
-        g.AddComponent<InputObject>();
+        var g = ScreenButton("Closet", scene.transform, 0.1f, 0.1f, 80);
         g.AddComponent<MyButton>();
         g.AddComponent<ButtonInput>();
         g.AddComponent<ObjectViewerInput>();

@@ -149,12 +149,7 @@ public class ObjectiveTests : GameTest
         var scene = MySceneManager.getCurrent().transform;
         var m = C("Objectives", scene).AddComponent<ObjectiveManager>();
         var diaper = Add<ObjectiveDiaper>(m, "diaper");
-        var g = C("Diapers", m.transform);
-        g.SetActive(false);
-        g.transform.position = new Vector3(0.1f, 0.1f, 0);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
-        g.AddComponent<InputObject>();
+        var g = ScreenButton("Diapers", m.transform, 0.1f, 0.1f, 80);
         g.AddComponent<MyButton>();
         g.AddComponent<ButtonInput>();
         var input = g.AddComponent<ObjectViewerInput>();
