@@ -381,7 +381,8 @@ namespace UnityEngine
                 var child = y as Coroutine;
                 if (child != null)
                 {
-                    if (child.done) continue;
+                    // One that ended at once is waited for until the next frame, as Unity does.
+                    if (child.done) { c.wait = null; c.frame = Time.frameCount; return; }
                     child.waiters.Add(c);
                     c.wait = child;
                     return;
