@@ -20,6 +20,14 @@ public class PlayAnimation : MonoBehaviour, IBackStack
 
     protected bool played;
 
+    /// <summary>
+    /// The name of the messages its object gets, after "start" and "end".
+    /// </summary>
+    protected virtual string message
+    {
+        get { return "PlayAnimation"; }
+    }
+
     public void act()
     {
         if (locked || played)
@@ -46,7 +54,7 @@ public class PlayAnimation : MonoBehaviour, IBackStack
 
     protected IEnumerator play(bool reverse)
     {
-        SendMessage("startPlayAnimation", reverse, SendMessageOptions.DontRequireReceiver);
+        SendMessage("start" + message, reverse, SendMessageOptions.DontRequireReceiver);
         if (target == null)
         {
             target = GetComponent<Animation>();
@@ -66,6 +74,6 @@ public class PlayAnimation : MonoBehaviour, IBackStack
         {
             yield return null;
         }
-        SendMessage("endPlayAnimation", reverse, SendMessageOptions.DontRequireReceiver);
+        SendMessage("end" + message, reverse, SendMessageOptions.DontRequireReceiver);
     }
 }
