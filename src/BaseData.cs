@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -155,6 +156,32 @@ public abstract class BaseData
         string s = string.Join(",", value.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
         dataString(ref s, k, sync);
         value = s.Length == 0 ? new float[0] : s.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    /// <summary>
+    /// A list of names, one a line.
+    /// </summary>
+    protected void dataStringList(ref List<string> value, string k, bool sync = true)
+    {
+        string s = string.Join("\n", value);
+        dataString(ref s, k, sync);
+        value = s.Length == 0 ? new List<string>() : s.Split('\n').ToList();
+    }
+
+    /// <summary>
+    /// Counts by name: the names under k, the counts under k + "Counts".
+    /// </summary>
+    protected void dataIntDictionary(ref Dictionary<string, int> value, string k, bool sync = true)
+    {
+        var names = value.Keys.ToList();
+        int[] counts = value.Values.ToArray();
+        dataStringList(ref names, k, sync);
+        dataIntArray(ref counts, k + "Counts", sync);
+        value = new Dictionary<string, int>();
+        for (int i = 0; i < names.Count && i < counts.Length; i++)
+        {
+            value[names[i]] = counts[i];
+        }
     }
 
     MemberInfo member(string name)

@@ -20,9 +20,7 @@ public class CharacterManageDresses : MonoBehaviour
 
         protected override void dataStream()
         {
-            string d = string.Join("\n", dresses);
-            dataString(ref d, "dresses");
-            dresses = d.Length == 0 ? new List<string>() : d.Split('\n').ToList();
+            dataStringList(ref dresses, "dresses");
         }
     }
 }

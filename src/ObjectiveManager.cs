@@ -40,19 +40,8 @@ public class ObjectiveManager : MonoBehaviour
         protected override void dataStream()
         {
             dataDateTime(ref day, "day");
-            string names = string.Join("\n", dynamicObjectives);
-            dataString(ref names, "dynamicObjectives");
-            dynamicObjectives = names.Length == 0 ? new List<string>() : names.Split('\n').ToList();
-            string keys = string.Join("\n", values.Keys);
-            int[] counts = values.Values.ToArray();
-            dataString(ref keys, "values");
-            dataIntArray(ref counts, "valuesCounts");
-            var k = keys.Length == 0 ? new string[0] : keys.Split('\n');
-            values = new Dictionary<string, int>();
-            for (int i = 0; i < k.Length && i < counts.Length; i++)
-            {
-                values[k[i]] = counts[i];
-            }
+            dataStringList(ref dynamicObjectives, "dynamicObjectives");
+            dataIntDictionary(ref values, "values");
             dataDateTime(ref illnessDay, "illnessDay");
             dataInt(ref curingDisease, "curingDisease");
             dataInt(ref currentDisease, "currentDisease");

@@ -65,18 +65,7 @@ public class ObjectsData : BaseData
         dataInt(ref usedCoins, "usedCoins");
         dataInt(ref winCoins, "winCoins");
         dataBool(ref helpCrawlDone, "helpCrawlDone");
-        string g = string.Join("\n", gifts);
-        dataString(ref g, "gifts");
-        gifts = g.Length == 0 ? new List<string>() : g.Split('\n').ToList();
-        string keys = string.Join("\n", buyed.Keys);
-        int[] counts = buyed.Values.ToArray();
-        dataString(ref keys, "buyed");
-        dataIntArray(ref counts, "buyedCounts");
-        var names = keys.Length == 0 ? new string[0] : keys.Split('\n');
-        buyed = new Dictionary<string, int>();
-        for (int i = 0; i < names.Length && i < counts.Length; i++)
-        {
-            buyed[names[i]] = counts[i];
-        }
+        dataStringList(ref gifts, "gifts");
+        dataIntDictionary(ref buyed, "buyed");
     }
 }
