@@ -45,6 +45,7 @@ public class ChangeCollectedObject : MonoBehaviour
                 Collect.CoinCollector = collectReferencePosition;
                 Collect.AnimatorCoins = animator;
                 Collect.coins = 0;
+                Collect.bonusCoins = 0;
                 break;
             case Type.Gifts:
                 Collect.GiftCollector = collectReferencePosition;

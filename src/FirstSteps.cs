@@ -355,7 +355,7 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
                 onGameStarted.Invoke();
             doBabyMovement = false;
         }
-        else if (gameRemainingTime < 0 && minigamesTime >= minigamesTotalTime)
+        else if (!onlyWalk && gameRemainingTime < 0 && minigamesTime >= minigamesTotalTime)
         {
             // Marks this minigame's bit as done in the objective.
             objective.extraParam |= 1 << minigames[minigame].minigameIndex;

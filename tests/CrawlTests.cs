@@ -200,6 +200,10 @@ public class CrawlTests : GameTest
         Assert.Equal(7, objective.extraParam);
         Assert.True(objective.done && objective.timesInTheDay == 1 && lost == 0);
         RunUntil(() => ended == 1, 2);
+        steps.gameObject.SetActive(false);
+        steps.gameObject.SetActive(true);
+        Engine.Run(8);
+        Assert.Equal(1, won);
     }
 
     [Fact]

@@ -119,7 +119,7 @@ public class PramWalkTests : GameTest
     {
         StartGame();
         Engine.Scenes[Park] = BuildPark;
-        Collect.bonusCoins = Collect.gifts = Collect.parentPoints = 0;
+        Collect.gifts = Collect.parentPoints = 0;
     }
 
     static MovePram Loaded()
@@ -225,6 +225,9 @@ public class PramWalkTests : GameTest
         Engine.Run(61, 0.25f);
         Assert.Equal(1, finished);
         Assert.Equal(new[] { "0:00", "3", "1", "0" }, new[] { countdown.text, countdown.coins, countdown.gifts, countdown.parentPoints }.Select(t => t.text));
+        MySceneManager.getManager().loadScene(Park);
+        RunUntil(() => countdown.text.text == "1:01");
+        Assert.Equal("0", counter.text);
     }
 
     [Fact]
