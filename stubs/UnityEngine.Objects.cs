@@ -131,7 +131,8 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            return Subtree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+            // The object called on is searched even when inactive; inactive children are skipped.
+            return new[] { this }.Concat(transformComponent.children.ToArray().SelectMany(c => c.gameObject.Subtree(includeInactive))).SelectMany(g => g.GetComponents(type)).ToArray();
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentsInParent(typeof(T), false).FirstOrDefault(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }

@@ -198,18 +198,26 @@ public class ObjectiveTests : GameTest
         {
             var scene = r.transform.parent;
             C("Baby", scene).AddComponent<CharacterBase>().gameObject.AddComponent<Animator>();
-            var viewer = C("Cures", scene);
-            viewer.SetActive(false);
+            var viewer = ScreenButton("Cures", scene, 0.1f, 0.9f, 80);
+            viewer.AddComponent<MyButton>();
+            viewer.AddComponent<ButtonInput>();
+            viewer.AddComponent<ObjectViewerInput>();
+            var list = viewer.AddComponent<ReorderableListBoxCollider>();
+            for (int d = 0; d < 2; d++)
+            {
+                var cure = C("cure" + d, scene);
+                cure.SetActive(false);
+                list.list.Add(cure.AddComponent<BoxCollider>());
+                cure.AddComponent<IllnessObject>().disease = d;
+            }
             button = C("IllnessButton", scene).AddComponent<IllnessButton>();
             button.objective = Add<IllnessObjective>(r, "illness");
             button.viewer = viewer.AddComponent<ObjectViewer>();
-            button.viewer.objectsToExpand = viewer.AddComponent<ReorderableListBoxCollider>();
-            for (int d = 0; d < 2; d++)
-            {
-                var cure = C("cure" + d, viewer.transform);
-                button.viewer.objectsToExpand.list.Add(cure.AddComponent<BoxCollider>());
-                cure.AddComponent<IllnessObject>().disease = d;
-            }
+            var camera = C("Camera", scene);
+            camera.tag = "MainCamera";
+            button.viewer.expansionCamera = camera.AddComponent<Camera>();
+            button.viewer.expansionTime = 0.2f;
+            viewer.SetActive(true);
             button.normalButton = C("Normal", scene).AddComponent<MyButton>();
             button.illnessButton = C("Ill", scene).AddComponent<MyButton>();
             var p = C("Progress", scene);
@@ -228,11 +236,18 @@ public class ObjectiveTests : GameTest
         Func<bool> ill = () => button.illnessButton.gameObject.activeSelf && !button.normalButton.gameObject.activeSelf;
         Assert.True(ill() && baby.state.illness && baby.GetComponent<Animator>().GetInteger("disease") == 1);
 
+        Vector2 cures = new Vector2(128, 648), center = new Vector2(640, 360);
+        Touch(cures, cures);
+        Touch(center, center);
         Touch(new Vector2(50, 50), new Vector2(600, 350));
         m.data.cureStart = DateTime.Now.AddHours(-2);
         Engine.Frame();
         Assert.Equal(0f, button.progressiveTexture.factor);
-        button.viewer.centralObject = 1;
+        button.viewer.GetComponent<ObjectViewerInput>().enabled = true; // as its button does when it is active again
+        Touch(cures, cures);
+        Touch(center, center - new Vector2(300, 0));
+        Touch(center, center);
+        Assert.False(button.viewer.objectsToExpand.list[1].gameObject.activeSelf);
         Touch(new Vector2(50, 50), new Vector2(600, 350));
         m.data.cureStart = DateTime.Now.AddMinutes(-30);
         Engine.Frame();
