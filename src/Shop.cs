@@ -189,14 +189,16 @@ public class Shop : MonoBehaviour
         while (!completed)
             yield return null;
 
-        // Ownership is rebuilt from scratch: premium and buyed are reset, then every owned
+        // Ownership of what the store sells is rebuilt from scratch: premium and the store's
+        // entries in buyed are reset (what was bought with coins stays), then every owned
         // non-consumable product is applied again. skipUpdate holds back updates until change is
         // called.
         if (success) {
             objectsData.skipUpdate = true;
             oldPremium = objectsData.premium;
             objectsData.premium = false;
-            objectsData.buyed = new Dictionary<string, int>();
+            foreach (string e in entries.Keys)
+                objectsData.buyed.Remove(e);
 
             foreach (GooglePurchase p in IAP.androidPurchasedItems) {
                 if (ids.ContainsKey(p.productId) && !ids[p.productId].consumable) {

@@ -3,12 +3,18 @@ using UnityEngine;
 
 /// <summary>
 /// Text showing the translation of baseString. update() writes it again, as after a change of
-/// language or of baseString, and marks the text as updated.
+/// language, and marks the text as updated; a new baseString is written at once.
 /// </summary>
 [RequireComponent(typeof(TMP_Text))]
 public class SyncronizeOverText : ExtendedMonoBehaviour
 {
-    public string baseString;
+    [SerializeField]
+    protected string baseStringValue;
+    public string baseString
+    {
+        get { return baseStringValue; }
+        set { baseStringValue = value; update(); }
+    }
     [HideInInspector]
     public bool updated;
 

@@ -97,11 +97,17 @@ public class ObjectViewerTests : GameTest
         var objects = (ObjectsData)MySceneManager.getCurrent().data["objects"].data;
         objects.gifts.Add("item3");
         var viewer = Viewer(true, false, true, false, true, true);
+        viewer.coinPriceAction = Host.Child("Buy", viewer.transform).AddComponent<BuyAction>();
+        var label = viewer.coinPriceSyncronizer = viewer.coinPriceAction.gameObject.AddComponent<SyncronizeOverText>();
+        Info(viewer, 1).changeCoins = Info(viewer, 4).changeCoins = true;
+        Info(viewer, 4).withCoins = false;
         Touch(0.3f, corner, corner);
         Assert.Equal(4, viewer.centralObject);
+        Assert.Equal("Buy", label.GetComponent<TMPro.TMP_Text>().text);
         Assert.Equal(new[] { 1, 4 }, Enumerable.Range(0, 5).Where(i => viewer.isObjectShowed(i)));
         Touch(0.3f, center, center + new Vector2(300, 0));
         Assert.Equal(1, viewer.centralObject);
+        Assert.Equal("Buy with coins", label.GetComponent<TMPro.TMP_Text>().text);
 
         viewer.buyMode = false;
         objects.buyElement("item4", false, null, false);

@@ -47,6 +47,7 @@ public class ShopTests : GameTest
             viewer.SetActive(false);
             viewer.AddComponent<ObjectViewer>().buyMode = true;
             Item("dress", 20, false, scene);
+            Item("hat", 8, false, scene);
             Item("pram", 50, false, scene);
             Item("crib", 0, false, scene);
             Item("milk", 0, true, scene).buyQuantity = 3;
@@ -118,10 +119,22 @@ public class ShopTests : GameTest
         Assert.Equal(20, PlayerPrefs.GetInt("objects.usedCoins"));
         Assert.Equal("dress", PlayerPrefs.GetString("objects.buyed"));
         Assert.False(objects.premium);
+        Assert.Equal("BUY: True", Buy("hat", true));
 
         BackStack.getBackStack().goBack();
         Engine.Run(1);
         Assert.False(Find<InputObject>("BuyButton").enabled);
+
+        Find<PlayAnimation>("Store").act();
+        Engine.Run(1.5f);
+        Assert.True(Find<InputObject>("BuyButton").enabled);
+        Assert.Equal(new[] { "dress", "hat" }, objects.buyed.Keys);
+        Assert.Equal("dress\nhat", PlayerPrefs.GetString("objects.buyed"));
+        Find<RestorePurchases>("Restore").Restore();
+        Engine.Run(0.2f);
+        Assert.Equal(new[] { "dress", "hat" }, objects.buyed.Keys);
+        Assert.Equal("dress\nhat", PlayerPrefs.GetString("objects.buyed"));
+        Assert.Equal(2, objects.unusedCoins);
     }
 
     [Fact]
