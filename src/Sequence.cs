@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Runs the scene's sequences of steps; tutorial is set while the tutorial runs. A sequence run
-/// withBack can be left with the back button: its steps stop and it ends at once.
+/// withBack can be left with the back button: its steps stop, the running one undoes its effects,
+/// and it ends at once.
 /// </summary>
 public class Sequence : MonoBehaviour, IBackStack
 {
@@ -11,6 +12,7 @@ public class Sequence : MonoBehaviour, IBackStack
     public bool withBack;
 
     protected HelpAction helpAction;
+    protected SequenceAction running;
 
     /// <summary>
     /// Runs the steps one after the other, each from its start to its end, then tells helpAction.
@@ -27,7 +29,7 @@ public class Sequence : MonoBehaviour, IBackStack
     {
         SwapScene scene = SwapScene.GetScene(transform);
         foreach (SequenceAction action in actions)
-            yield return StartCoroutine(action.act(scene));
+            yield return StartCoroutine((running = action).act(scene));
         BackStack.getBackStack().removeElement(this);
         helpAction.terminated();
     }
@@ -35,6 +37,7 @@ public class Sequence : MonoBehaviour, IBackStack
     public bool back()
     {
         StopAllCoroutines();
+        running.stop();
         helpAction.terminated();
         return true;
     }

@@ -10,6 +10,11 @@ public abstract class SequenceAction : MonoBehaviour {
 
 	public abstract IEnumerator act(SwapScene scene);
 
+	/// <summary>
+	/// Called when the sequence ends before this step does: undoes what act leaves running.
+	/// </summary>
+	public virtual void stop() {}
+
 }
 
 [RequireComponent (typeof (GUITexture))]
@@ -322,6 +327,10 @@ public class SequenceWait : SequenceAction {
 
 		yield break;
 		
+	}
+
+	public override void stop() {
+		foreach (MonoBehaviour behaviour in enableWhileWait) behaviour.enabled = false;
 	}
 	
 }

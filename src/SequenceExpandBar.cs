@@ -17,4 +17,8 @@ public class SequenceExpandBar : SequenceAction {
 			yield return null;
 		this.hand.stopAnimation();
 	}
+
+	public override void stop() {
+		this.hand.stopAnimation();
+	}
 }

@@ -6,12 +6,6 @@ public class HelpTests : GameTest
 {
     static readonly Vector2 corner = new Vector2(128, 72);
 
-    class Swapped : MonoBehaviour
-    {
-        public bool swapped;
-        void swapWithMessage() { swapped = true; }
-    }
-
     /// <summary>A room with a Sequence, a GUIInfo and objectives; "bath" is today's but not in its hours.</summary>
     static SwapScene Room()
     {
@@ -121,7 +115,7 @@ public class HelpTests : GameTest
         Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(marks, m => m.enabled));
 
         BackStack.getBackStack().goBack();
-        Assert.False(DrLive());
+        Assert.False(DrLive() || marks[1].enabled);
         Assert.True(help.executed && !help.GetComponent<ButtonInput>().clicked);
     }
 
@@ -160,6 +154,12 @@ public class HelpTests : GameTest
         Assert.Equal(1, info.expansion);
         Assert.False(hand.visible);
         Assert.False(DrLive());
+        Tap();
+        Engine.Run(0.5f);
+        Assert.True(hand.visible && hand.enabled);
+        BackStack.getBackStack().goBack();
+        Engine.Run(1.5f);
+        Assert.False(hand.visible || hand.enabled || DrLive());
     }
 
     [Fact]
@@ -249,11 +249,9 @@ public class HelpTests : GameTest
         var atEnd = player.gameObject.AddComponent<TriggerAtVideoEnd>();
         atEnd.animator = animator;
         atEnd.trigger = "Done";
-        player.gameObject.AddComponent<SwapAfterVideo>();
         var panel = g.AddComponent<VideoSlidesController>();
         panel.videoFrame = player;
         panel.title = Host.Child("Title", g.transform).AddComponent<TMPro.TextMeshProUGUI>();
-        var swapped = g.AddComponent<Swapped>();
         var setup = Host.Child("Setup", scene.transform).AddComponent<SetupVideoSlides>();
         setup.videoSlideController = panel;
         setup.slides = new[]
@@ -271,10 +269,20 @@ public class HelpTests : GameTest
         Engine.Run(2);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Ended"));
         Assert.True(animator.GetBool("Done"));
-        Assert.True(swapped.swapped);
 
         BackStack.getBackStack().goBack();
         Engine.Run(0.2f);
         Assert.False(g.activeSelf);
+
+        // A video scene, its video ended, has the scene manager load the next scene.
+        Engine.Scenes["video"] = () =>
+        {
+            var root = Host.SceneRoot("video");
+            root.gameObject.AddComponent<SwapWithMessage>().sceneName = Host.RoomScene;
+            Host.Child("Video", root.transform).AddComponent<SwapAfterVideo>().GetComponent<MediaPlayerCtrl>().m_strFileName = "bath.mp4";
+            root.gameObject.SetActive(true);
+        };
+        StartGame().loadScene("video");
+        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().sceneName == Host.RoomScene, 8);
     }
 }
