@@ -62,7 +62,7 @@ public class InstantiateBaby : ExtendedMonoBehaviour
         babyInstance.onBabyCreated = onBabyCreated;
         babyInstance.babyStatusData = new BabyStatusData
         {
-            creationTime = System.DateTime.Now - new System.TimeSpan(babyData.gameDays * System.TimeSpan.TicksPerDay)
+            creationTime = System.DateTime.Now - new System.TimeSpan(babyData.gameDays * System.TimeSpan.TicksPerHour)
         };
         babyInstance.SetupBaby(babyData.babyData, babyData.dressingData);
     }

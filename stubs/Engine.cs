@@ -662,7 +662,7 @@ namespace UnityEngine
             var o = v as Object;
             if (o != null) { object m; return map.TryGetValue(o, out m) ? m : o; }
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType || depth > 7) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string || depth > 7) return v;
             var arr = v as Array;
             if (arr != null)
             {
@@ -676,7 +676,8 @@ namespace UnityEngine
                 foreach (var x in (IList)v) n.Add(CloneValue(x, map, depth + 1));
                 return n;
             }
-            if (SerializableClass(t))
+            // Serializable structs are copied field by field too, so their references are remapped.
+            if (SerializableClass(t) || t.IsValueType && t.IsSerializable && !(t.Namespace ?? "").StartsWith("System"))
             {
                 var n = Activator.CreateInstance(t, true);
                 CopyFields(v, n, map, depth + 1);

@@ -114,6 +114,29 @@ public class BabyTests : GameTest
     }
 
     [Fact]
+    public void PhotoBabiesFromOnePrefabShowTheirOwnAgeAndTeeth()
+    {
+        var prefab = MakeBaby(Engine.Prefab("photo").transform);
+        Room(c =>
+        {
+            foreach (var days in new[] { 5, 25 })
+            {
+                var i = Host.Child("Photo" + days, c).AddComponent<InstantiateBaby>();
+                i.baby = prefab;
+                i.babyData = new[] { new CompleteBabyData { gameDays = days, babyData = new BabyData { male = false }, dressingData = new CharacterManageDresses.DressingData() } };
+            }
+        });
+        Func<Baby, int> teeth = b => b.GetComponentsInChildren<SkinnedMeshRenderer>().Count(r => (r.name == "one" || r.name == "two") && r.enabled);
+        Assert.Equal(4, teeth(prefab));
+        foreach (var days in new[] { 5, 25 })
+        {
+            var baby = GameObject.Find("Photo" + days).GetComponentInChildren<Baby>();
+            Assert.InRange(baby.GetComponent<Animator>().GetFloat("Days"), days - 0.1f, days + 0.1f);
+            Assert.Equal(days / 12, teeth(baby));
+        }
+    }
+
+    [Fact]
     public void SexComponentsFollowTheSavedSex()
     {
         int male = 0, female = 0;
