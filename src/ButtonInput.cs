@@ -2,8 +2,8 @@ using TouchGesture;
 using UnityEngine;
 
 /// <summary>
-/// A button: a tap clicks it once, until it is unselected; its object gets clickAction and the
-/// objects above it ButtonClicked.
+/// A button: a tap clicks it once, until it is unselected; its object gets clickAction (unless a
+/// viewer's input that is on sends it) and the objects above it ButtonClicked.
 /// </summary>
 public class ButtonInput : InputController, ITouchGesture
 {
@@ -21,7 +21,12 @@ public class ButtonInput : InputController, ITouchGesture
         {
             button.pressIcon();
         }
-        SendMessage("clickAction", SendMessageOptions.DontRequireReceiver);
+        // A viewer's own input, while it is on, sends the viewer its click.
+        var viewerInput = GetComponent<ObjectViewerInput>();
+        if (viewerInput == null || !viewerInput.enabled)
+        {
+            SendMessage("clickAction", SendMessageOptions.DontRequireReceiver);
+        }
         SendMessageUpwards("ButtonClicked", gameObject, SendMessageOptions.DontRequireReceiver);
     }
 

@@ -3,8 +3,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Turns the scene's inputs off and back on, nested: each enableInputs undoes the last saved
-/// disableInputs. It also knows the input element the player is using now.
+/// Turns the scene's inputs off and back on. Calls of disableInputs before an enableInputs do not
+/// nest: each one sets which inputs stay on, and enableInputs gives back every input that was on
+/// before the first. It also knows the input element the player is using now.
 /// </summary>
 public class InputStack : MonoBehaviour
 {
@@ -15,7 +16,7 @@ public class InputStack : MonoBehaviour
         public bool includeBack;
     }
 
-    protected Stack<State> states = new Stack<State>();
+    protected State saved;
 
     /// <summary>
     /// The element under the player's finger, or null.
@@ -38,32 +39,7 @@ public class InputStack : MonoBehaviour
                 i.enabled = false;
                 state.disabled.Add(i);
             }
-        }
-    }
-
-    /// <summary>
-    /// Turns off every input but those in except (and, with includeBack, the back inputs). Saved,
-    /// it is undone by the next enableInputs.
-    /// </summary>
-    public void disableInputs(IList<InputObject> except = null, bool save = true, bool includeBack = false)
-    {
-        var state = new State { except = except, includeBack = includeBack };
-        disable(state);
-        if (save)
-        {
-            states.Push(state);
-        }
-    }
-
-    public void enableInputs()
-    {
-        if (states.Count == 0)
-        {
-            return;
-        }
-        foreach (var i in states.Pop().disabled)
-        {
-            if (i != null)
+            else if (kept && state.disabled.Remove(i))
             {
                 i.enabled = true;
             }
@@ -71,13 +47,45 @@ public class InputStack : MonoBehaviour
     }
 
     /// <summary>
+    /// Turns off every input but those in except (and, with includeBack, the back inputs), which
+    /// come back on if an earlier call turned them off. Saved, it is undone by the next enableInputs.
+    /// </summary>
+    public void disableInputs(IList<InputObject> except = null, bool save = true, bool includeBack = false)
+    {
+        var state = saved ?? new State();
+        state.except = except;
+        state.includeBack = includeBack;
+        disable(state);
+        if (save)
+        {
+            saved = state;
+        }
+    }
+
+    public void enableInputs()
+    {
+        if (saved == null)
+        {
+            return;
+        }
+        foreach (var i in saved.disabled)
+        {
+            if (i != null)
+            {
+                i.enabled = true;
+            }
+        }
+        saved = null;
+    }
+
+    /// <summary>
     /// Applies the current disabling to inputs that appeared since.
     /// </summary>
     public void rescan()
     {
-        if (states.Count > 0)
+        if (saved != null)
         {
-            disable(states.Peek());
+            disable(saved);
         }
     }
 }

@@ -135,12 +135,40 @@ public class ObjectViewerTests : GameTest
     {
         StartGame();
         var viewer = Viewer(false, false);
+        viewer.startingTime = viewer.endingTime = 100000;
+        Touch(0.3f, corner, corner);
+        Assert.Single(Object.FindObjectsOfType<Box.Plain>());
         viewer.boxTests = new MonoBehaviour[] { viewer.gameObject.AddComponent<Refuse>() };
         viewer.box = Host.Child("Box", viewer.transform.parent).AddComponent<TextBoxShower>();
         viewer.box.gameObject.SetActive(false);
         Touch(0.3f, corner, corner);
         Assert.False(viewer.expanded);
         Assert.True(viewer.box.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PermanentInputsStayOnWhileOpenAndAllComeBackAfter()
+    {
+        StartGame();
+        var viewer = Viewer(false, false, false);
+        var scene = viewer.transform.parent;
+        scene.gameObject.AddComponent<InputStack>();
+        var back = ScreenButton("Back", scene, 0.9f, 0.1f, 80).GetComponent<InputObject>();
+        back.autoIncludeBack = true;
+        var other = ScreenButton("Other", scene, 0.9f, 0.9f, 80);
+        var click = other.AddComponent<ButtonInput>();
+        back.gameObject.SetActive(true);
+        other.SetActive(true);
+        var own = viewer.GetComponent<InputObject>();
+        viewer.permanentInputs = new[] { own, back };
+        Touch(0.3f, corner, corner);
+        Assert.True(viewer.expanded && own.enabled && back.enabled);
+        Assert.False(other.GetComponent<InputObject>().enabled);
+
+        Touch(0.3f, center, center);
+        Assert.False(viewer.expanded);
+        Touch(0, new Vector2(1152, 648), new Vector2(1152, 648));
+        Assert.True(click.clicked);
     }
 
     [Fact]
