@@ -178,13 +178,11 @@ public class ObjectiveTests : GameTest
         Touch(center, center);
         Assert.False(viewer.expanded || diaper.done);
 
-        input.enabled = true; // as its button does when it is active again
         Touch(corner, corner);
         Touch(center, center - new Vector2(300, 0));
         Assert.Equal(1, viewer.centralObject);
         Touch(center, center);
         Assert.True(diaper.done && !diaper.inTime && Saved().values["diaper.done"] == 1);
-        input.enabled = true;
         Touch(corner, corner);
         Assert.False(input.swipeEnabled || viewer.showOtherObjects || viewer.centralObject != 1);
     }
@@ -243,7 +241,6 @@ public class ObjectiveTests : GameTest
         m.data.cureStart = DateTime.Now.AddHours(-2);
         Engine.Frame();
         Assert.Equal(0f, button.progressiveTexture.factor);
-        button.viewer.GetComponent<ObjectViewerInput>().enabled = true; // as its button does when it is active again
         Touch(cures, cures);
         Touch(center, center - new Vector2(300, 0));
         Touch(center, center);
