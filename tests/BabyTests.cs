@@ -117,6 +117,7 @@ public class BabyTests : GameTest
     public void PhotoBabiesFromOnePrefabShowTheirOwnAgeAndTeeth()
     {
         var prefab = MakeBaby(Engine.Prefab("photo").transform);
+        prefab.femaleHairModels = new[] { new Baby.HairModel { number = 5, model = prefab.defaultFemaleHairModel, layer = prefab.ClothesLayers[1] } };
         Room(c =>
         {
             foreach (var days in new[] { 5, 25 })
@@ -127,12 +128,13 @@ public class BabyTests : GameTest
             }
         });
         Func<Baby, int> teeth = b => b.GetComponentsInChildren<SkinnedMeshRenderer>().Count(r => (r.name == "one" || r.name == "two") && r.enabled);
-        Assert.Equal(4, teeth(prefab));
+        Assert.True(teeth(prefab) == 4 && prefab.ClothesLayers[1].childCount == 0);
         foreach (var days in new[] { 5, 25 })
         {
             var baby = GameObject.Find("Photo" + days).GetComponentInChildren<Baby>();
             Assert.InRange(baby.GetComponent<Animator>().GetFloat("Days"), days - 0.1f, days + 0.1f);
             Assert.Equal(days / 12, teeth(baby));
+            Assert.NotEqual(0, baby.ClothesLayers[1].childCount);
         }
     }
 
