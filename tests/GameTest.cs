@@ -42,6 +42,36 @@ public abstract class GameTest : IDisposable
         return g;
     }
 
+    protected static Camera MainCamera(Transform parent)
+    {
+        var camera = Host.Child("Camera", parent);
+        camera.tag = "MainCamera";
+        return camera.AddComponent<Camera>();
+    }
+
+    /// <summary>
+    /// An inactive item viewer on a screen button at (x, y), opened by taps, over one inactive item
+    /// under items per name; the caller gives the items their parts and activates the viewer.
+    /// </summary>
+    protected static ObjectViewer ViewerButton(string name, Transform parent, float x, float y, Camera camera, Transform items, params string[] names)
+    {
+        var g = ScreenButton(name, parent, x, y, 80);
+        g.AddComponent<MyButton>();
+        g.AddComponent<ButtonInput>();
+        g.AddComponent<ObjectViewerInput>();
+        var list = g.AddComponent<ReorderableListBoxCollider>();
+        foreach (var n in names)
+        {
+            var item = Host.Child(n, items);
+            item.SetActive(false);
+            list.list.Add(item.AddComponent<BoxCollider>());
+        }
+        var viewer = g.AddComponent<ObjectViewer>();
+        viewer.expansionCamera = camera;
+        viewer.expansionTime = 0.2f;
+        return viewer;
+    }
+
     protected static void RunUntil(Func<bool> condition, float maxSeconds = 30)
     {
         float end = Time.unscaledTime + maxSeconds;

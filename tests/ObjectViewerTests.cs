@@ -25,29 +25,18 @@ public class ObjectViewerTests : GameTest
     static ObjectViewer Viewer(bool buyMode, params bool[] sold)
     {
         var scene = MySceneManager.getCurrent();
-        var camera = Host.Child("Camera", scene.transform);
-        camera.tag = "MainCamera";
-        var g = ScreenButton("Closet", scene.transform, 0.1f, 0.1f, 80);
-        g.AddComponent<MyButton>();
-        g.AddComponent<ButtonInput>();
-        g.AddComponent<ObjectViewerInput>();
-        var list = g.AddComponent<ReorderableListBoxCollider>();
-        var items = Host.Child("Items", scene.transform);
+        var viewer = ViewerButton("Closet", scene.transform, 0.1f, 0.1f, MainCamera(scene.transform), Host.Child("Items", scene.transform).transform,
+            Enumerable.Range(0, sold.Length).Select(i => "Item" + i).ToArray());
+        var list = viewer.GetComponent<ReorderableListBoxCollider>().list;
         for (int i = 0; i < sold.Length; i++)
         {
-            var item = Host.Child("Item" + i, items.transform);
-            item.SetActive(false);
-            list.list.Add(item.AddComponent<BoxCollider>());
-            var info = item.AddComponent<ObjectViewerInfo>();
+            var info = list[i].gameObject.AddComponent<ObjectViewerInfo>();
             info.index = "item" + i;
             info.buyable = sold[i];
-            item.AddComponent<Selected>();
+            list[i].gameObject.AddComponent<Selected>();
         }
-        var viewer = g.AddComponent<ObjectViewer>();
-        viewer.expansionCamera = camera.AddComponent<Camera>();
-        viewer.expansionTime = 0.2f;
         viewer.buyMode = buyMode;
-        g.SetActive(true);
+        viewer.gameObject.SetActive(true);
         Engine.Frame();
         return viewer;
     }

@@ -149,23 +149,11 @@ public class ObjectiveTests : GameTest
         var scene = MySceneManager.getCurrent().transform;
         var m = C("Objectives", scene).AddComponent<ObjectiveManager>();
         var diaper = Add<ObjectiveDiaper>(m, "diaper");
-        var g = ScreenButton("Diapers", m.transform, 0.1f, 0.1f, 80);
-        g.AddComponent<MyButton>();
-        g.AddComponent<ButtonInput>();
-        var input = g.AddComponent<ObjectViewerInput>();
-        var list = g.AddComponent<ReorderableListBoxCollider>();
-        foreach (var n in new[] { "dirty", "clean" })
-        {
-            var item = C(n, scene);
-            item.SetActive(false);
-            list.list.Add(item.AddComponent<BoxCollider>());
-            item.AddComponent<ObjectViewerInfo>().index = n;
-        }
-        var viewer = g.AddComponent<ObjectViewer>();
-        var camera = C("Camera", scene);
-        camera.tag = "MainCamera";
-        viewer.expansionCamera = camera.AddComponent<Camera>();
-        viewer.expansionTime = 0.2f;
+        var viewer = ViewerButton("Diapers", m.transform, 0.1f, 0.1f, MainCamera(scene), scene, "dirty", "clean");
+        foreach (var item in viewer.GetComponent<ReorderableListBoxCollider>().list)
+            item.gameObject.AddComponent<ObjectViewerInfo>().index = item.name;
+        var g = viewer.gameObject;
+        var input = g.GetComponent<ObjectViewerInput>();
         var config = g.AddComponent<DiaperConfigurator>();
         config.enabled = false;
         config.objectives = new[] { diaper };
@@ -196,26 +184,13 @@ public class ObjectiveTests : GameTest
         {
             var scene = r.transform.parent;
             C("Baby", scene).AddComponent<CharacterBase>().gameObject.AddComponent<Animator>();
-            var viewer = ScreenButton("Cures", scene, 0.1f, 0.9f, 80);
-            viewer.AddComponent<MyButton>();
-            viewer.AddComponent<ButtonInput>();
-            viewer.AddComponent<ObjectViewerInput>();
-            var list = viewer.AddComponent<ReorderableListBoxCollider>();
-            for (int d = 0; d < 2; d++)
-            {
-                var cure = C("cure" + d, scene);
-                cure.SetActive(false);
-                list.list.Add(cure.AddComponent<BoxCollider>());
-                cure.AddComponent<IllnessObject>().disease = d;
-            }
             button = C("IllnessButton", scene).AddComponent<IllnessButton>();
             button.objective = Add<IllnessObjective>(r, "illness");
-            button.viewer = viewer.AddComponent<ObjectViewer>();
-            var camera = C("Camera", scene);
-            camera.tag = "MainCamera";
-            button.viewer.expansionCamera = camera.AddComponent<Camera>();
-            button.viewer.expansionTime = 0.2f;
-            viewer.SetActive(true);
+            button.viewer = ViewerButton("Cures", scene, 0.1f, 0.9f, MainCamera(scene), scene, "cure0", "cure1");
+            var list = button.viewer.GetComponent<ReorderableListBoxCollider>().list;
+            for (int d = 0; d < 2; d++)
+                list[d].gameObject.AddComponent<IllnessObject>().disease = d;
+            button.viewer.gameObject.SetActive(true);
             button.normalButton = C("Normal", scene).AddComponent<MyButton>();
             button.illnessButton = C("Ill", scene).AddComponent<MyButton>();
             var p = C("Progress", scene);

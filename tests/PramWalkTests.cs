@@ -26,33 +26,18 @@ public class PramWalkTests : GameTest
 
     static Camera Camera(Transform parent)
     {
-        var g = Host.Child("Camera", parent);
-        g.tag = "MainCamera";
-        g.transform.position = new Vector3(0, 2, -10);
-        return g.AddComponent<Camera>();
+        var camera = MainCamera(parent);
+        camera.transform.position = new Vector3(0, 2, -10);
+        return camera;
     }
 
     /// <summary>A viewer opened by a button at x (screen fraction) over items named by their indexes.</summary>
     static ObjectViewer Viewer(Transform parent, Camera camera, float x, params string[] indexes)
     {
-        var g = Host.Child("Viewer", parent);
-        g.transform.position = new Vector3(x, 0.1f, 0);
-        g.transform.localScale = new Vector3(0, 0, 1);
-        g.AddComponent<GUITexture>().pixelInset = new Rect(-40, -40, 80, 80);
-        g.AddComponent<InputObject>();
-        g.AddComponent<MyButton>();
-        g.AddComponent<ButtonInput>();
-        var list = g.AddComponent<ReorderableListBoxCollider>();
-        foreach (var index in indexes)
-        {
-            var item = Host.Child(index, parent);
-            item.SetActive(false);
-            list.list.Add(item.AddComponent<BoxCollider>());
-            item.AddComponent<ObjectViewerInfo>().index = index;
-        }
-        var viewer = g.AddComponent<ObjectViewer>();
-        viewer.expansionCamera = camera;
-        viewer.expansionTime = 0.2f;
+        var viewer = ViewerButton("Viewer", parent, x, 0.1f, camera, parent, indexes);
+        foreach (var item in viewer.GetComponent<ReorderableListBoxCollider>().list)
+            item.gameObject.AddComponent<ObjectViewerInfo>().index = item.name;
+        viewer.gameObject.SetActive(true);
         return viewer;
     }
 

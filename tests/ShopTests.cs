@@ -27,7 +27,7 @@ public class ShopTests : GameTest
             var scene = Host.SceneRoot(Store);
             scene.gameObject.AddComponent<InputStack>();
             scene.gameObject.AddComponent<Sequence>();
-            Host.Child("Camera", scene.transform).AddComponent<Camera>().gameObject.tag = "MainCamera";
+            MainCamera(scene.transform);
             var store = Host.Child("Store", scene.transform);
             var clip = new AnimationClip { name = "open", length = 0.5f };
             store.AddComponent<Animation>().AddClip(clip, clip.name);
