@@ -560,9 +560,10 @@ namespace UnityEngine
                     if (Serialized(f)) yield return f;
         }
 
+        /// <summary>A serializable class or struct of the game or the engine, copied field by field.</summary>
         static bool SerializableClass(Type t)
         {
-            return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+            return !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
                 && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
@@ -676,8 +677,7 @@ namespace UnityEngine
                 foreach (var x in (IList)v) n.Add(CloneValue(x, map, depth + 1));
                 return n;
             }
-            // Serializable structs are copied field by field too, so their references are remapped.
-            if (SerializableClass(t) || t.IsValueType && t.IsSerializable && !(t.Namespace ?? "").StartsWith("System"))
+            if (SerializableClass(t))
             {
                 var n = Activator.CreateInstance(t, true);
                 CopyFields(v, n, map, depth + 1);

@@ -115,9 +115,11 @@ namespace UnityEngine
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-        internal IEnumerable<GameObject> Subtree(bool includeInactive)
+        /// <summary>This object and its children's subtrees. Without includeInactive, inactive objects are
+        /// left out; with always, this object is kept even when inactive (as GetComponentsInChildren does).</summary>
+        internal IEnumerable<GameObject> Subtree(bool includeInactive, bool always = false)
         {
-            if (!includeInactive && !activeChain) yield break;
+            if (!includeInactive && !activeChain && !always) yield break;
             yield return this;
             foreach (var c in transformComponent.children.ToArray())
                 foreach (var g in c.gameObject.Subtree(includeInactive)) yield return g;
@@ -131,8 +133,7 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            // The object called on is searched even when inactive; inactive children are skipped.
-            return new[] { this }.Concat(transformComponent.children.ToArray().SelectMany(c => c.gameObject.Subtree(includeInactive))).SelectMany(g => g.GetComponents(type)).ToArray();
+            return Subtree(includeInactive, true).SelectMany(g => g.GetComponents(type)).ToArray();
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentsInParent(typeof(T), false).FirstOrDefault(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -153,7 +154,7 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
-            Engine.Send(new[] { this }.Concat(transformComponent.children.ToArray().SelectMany(c => c.gameObject.Subtree(false))).ToArray(), methodName, parameter, options);
+            Engine.Send(Subtree(false, true).ToArray(), methodName, parameter, options);
         }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
