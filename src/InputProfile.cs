@@ -18,12 +18,12 @@ public class InputProfile : MonoBehaviour{
 
 	
 	/// <summary>
-	/// The enable flag is ignored: every listed button is unselected and added to the bar's
-	/// disabled list.
+	/// Every listed button is unselected; those to disable are added to the bar's disabled list.
 	/// </summary>
 	protected void setButton(ButtonDragInput button, BarDragInfo bar, bool enable){
 		button.unselect ();
-		bar.disabledButtons.Add (button.gameObject);
+		if (!enable)
+			bar.disabledButtons.Add (button.gameObject);
 	}
 
 	/// <summary>

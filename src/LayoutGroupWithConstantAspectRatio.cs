@@ -13,10 +13,10 @@ public class LayoutGroupWithConstantAspectRatio : GridLayoutGroup {
     switch (constraint) {
       case Constraint.FixedColumnCount:
         // Cell width is the rect width divided among the columns.
-        cellSize = new Vector2(rectTransform.rect.width / constraintCount, rectTransform.rect.width / aspectRatio);
+        cellSize = new Vector2(rectTransform.rect.width / constraintCount, rectTransform.rect.width / constraintCount / aspectRatio);
         break;
       case Constraint.FixedRowCount:
-        cellSize = new Vector2(rectTransform.rect.height * aspectRatio, rectTransform.rect.height / constraintCount);
+        cellSize = new Vector2(rectTransform.rect.height / constraintCount * aspectRatio, rectTransform.rect.height / constraintCount);
         break;
     }
 

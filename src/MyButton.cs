@@ -96,7 +96,7 @@ public class MyButton : MonoBehaviour {
 	public Vector3 localPosition{
 		get{
 			var vec = transform.localPosition;
-			return new Vector3(vec.x * Screen.width, transform.localPosition.y * Screen.height, transform.position.z);
+			return new Vector3(vec.x * Screen.width, transform.localPosition.y * Screen.height, vec.z);
 		}
 		set{
 			var vec = new Vector3 ();
@@ -253,7 +253,7 @@ public class MyButton : MonoBehaviour {
 					this.currentTransparence = 0.5f;
 					break;
 				}
-				this.currentTransparence += step;
+				this.currentTransparence = Mathf.Min(this.currentTransparence + step, 0.5f);
 			}
 			else
 			{
@@ -262,7 +262,7 @@ public class MyButton : MonoBehaviour {
 					this.currentTransparence = transparence / 2;
 					break;
 				}
-				this.currentTransparence -= step;
+				this.currentTransparence = Mathf.Max(this.currentTransparence - step, transparence / 2);
 			}
 			if (!skipTransparence)
 			{

@@ -28,11 +28,11 @@ public class PanelManager : MonoBehaviour
 
     /// <summary>
     /// Received by broadcast from a parent PanelManager; always restarts navigation at the first
-    /// stacked panel.
+    /// stacked panel, if there are any.
     /// </summary>
     void OnPanelOpening()
     {
-        Open(stackedPanels[0]);
+        if (stackedPanels.Length > 0) Open(stackedPanels[0]);
         index = 0;
     }
 
@@ -110,7 +110,7 @@ public class PanelManager : MonoBehaviour
             basicGroup.blocksRaycasts = true;
         }
 
-        currentPanel.BroadcastMessage("OnPanelOpening", SendMessageOptions.DontRequireReceiver);
+        currentPanel.BroadcastMessage("OnPanelClosing", SendMessageOptions.DontRequireReceiver);
         animator.SetBool("PanelShown", false);
 
         if (currentPanel != null)

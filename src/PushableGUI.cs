@@ -167,10 +167,11 @@ public class PushableGUI : MonoBehaviour, DragGesture.IDragGesture
 		}
 		inDynamic = true;
 		enabled = true;
-		// When the object itself is deactivated no coroutine can run, so showing is skipped on
-		// return.
-		if (!gameObject.activeSelf) {
+		// When the object or a parent is deactivated no coroutine can run, so showing is skipped
+		// on return.
+		if (!gameObject.activeInHierarchy) {
 			restoreImmediately = true;
+			inDynamic = false;
 		} else if (selfSufficient) {
 			StartCoroutine (showHide (false));
 		}
@@ -231,7 +232,7 @@ public class PushableGUI : MonoBehaviour, DragGesture.IDragGesture
 		// Restarts the animation only on a new gesture, the end, or crossing the rect edge.
 		if (firstCall || isGrowing != inArea || end) {
 			isGrowing = inArea;
-			StopAllCoroutines ();
+			StopCoroutine ("doAnimation");
 			StartCoroutine ("doAnimation", inArea && !end);
 		}
 	}

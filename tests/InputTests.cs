@@ -47,6 +47,30 @@ public class InputTests : GameTest
     }
 
     [Fact]
+    public void SelfSufficientButtonFadesThroughTouchesAndReactivation()
+    {
+        StartGame();
+        var g = ScreenButton("Play", MySceneManager.getCurrent().transform, 0.5f, 0.5f, 100);
+        var push = g.AddComponent<PushableGUI>();
+        push.selfSufficient = true;
+        g.SetActive(true);
+        // A tap while it fades in leaves the fade to finish.
+        Touch(center, TouchPhase.Began);
+        Touch(center, TouchPhase.Ended);
+        Engine.SetTouches();
+        Engine.Run(1.5f);
+        Assert.Equal(1, push.alpha);
+
+        // Deactivated and back, it still fades out when disabled.
+        g.SetActive(false);
+        g.SetActive(true);
+        push.enabled = false;
+        Engine.Run(1.5f);
+        Assert.Equal(0, push.alpha);
+        Assert.False(push.enabled);
+    }
+
+    [Fact]
     public void EscapeGoesBackToBackableObject()
     {
         StartGame();
@@ -74,6 +98,8 @@ public class InputTests : GameTest
         game.enabled = false;
         var left = new GameObject("left").AddComponent<BarDragInfo>();
         var right = new GameObject("right").AddComponent<BarDragInfo>();
+        var bottle = Host.Child("Bottle", left.transform).AddComponent<InputObject>();
+        var rattle = Host.Child("Rattle", left.transform).AddComponent<InputObject>();
         var manager = g.AddComponent<InputManager>();
         var standard = g.AddComponent<InputProfile>();
         standard.behavioursToEnable = new MonoBehaviour[] { room };
@@ -81,14 +107,16 @@ public class InputTests : GameTest
         minigame.profileType = InputManager.Type.Minigame;
         minigame.behavioursToEnable = new MonoBehaviour[] { game };
         minigame.behavioursToDisable = new MonoBehaviour[] { room };
+        minigame.buttonsToEnableLeft = new[] { bottle.gameObject.AddComponent<ButtonDragInput>() };
+        minigame.buttonsToDisableLeft = new[] { rattle.gameObject.AddComponent<ButtonDragInput>() };
         foreach (var p in new[] { standard, minigame }) { p.barLeft = left; p.barRight = right; }
         g.SetActive(true);
         Engine.Frame();
 
         manager.addToStack(InputManager.Type.Standard);
         manager.addToStack(InputManager.Type.Minigame);
-        Assert.True(game.enabled);
-        Assert.False(room.enabled);
+        Assert.True(game.enabled && bottle.enabled);
+        Assert.False(room.enabled || rattle.enabled);
 
         manager.removeLast();
         Assert.False(game.enabled);

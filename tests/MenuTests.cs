@@ -54,8 +54,8 @@ public class MenuTests : GameTest
         menu.Close();
         Assert.False(Shown(menu) || Shown(b) || b.interactable);
         Assert.True(menu.basicGroup.interactable && menu.basicGroup.blocksRaycasts);
-        // Each panel is first sent the opposite message, then its own.
-        Assert.Equal(new[] { "A close", "A open", "opening", "B close", "A open", "A close", "closing", "B open", "opening", "B open", "B close", "closing" }, log);
+        // Each panel is first sent a closing message, then its own.
+        Assert.Equal(new[] { "A close", "A open", "opening", "B close", "A close", "A close", "closing", "B open", "opening", "B close", "B close", "closing" }, log);
     }
 
     [Fact]
@@ -66,6 +66,7 @@ public class MenuTests : GameTest
         var pages = Ui("Pages", settings.transform).gameObject.AddComponent<PanelManager>();
         pages.stackedPanels = new[] { Panel("P1", pages.transform), Panel("P2", pages.transform), Panel("P3", pages.transform) };
         pages.stackedPanels[1].gameObject.SetActive(false);
+        Ui("Tools", settings.transform).gameObject.AddComponent<PanelManager>();
         Engine.Frame();
 
         menu.Open(settings);
@@ -78,8 +79,10 @@ public class MenuTests : GameTest
         pages.Previous();
         pages.Previous();
         Assert.True(Shown(pages.stackedPanels[0]));
+        log.Clear();
         pages.Previous();
         Assert.False(Shown(menu) || Shown(settings) || Shown(pages.stackedPanels[0]));
+        Assert.DoesNotContain(log, e => e.EndsWith("open"));
     }
 
     [Fact]
@@ -103,13 +106,30 @@ public class MenuTests : GameTest
         Assert.Equal(0, b.Expansion);
         Assert.Equal(new[] { 55f, 55f }, items.Select(i => i.anchoredPosition.y));
 
-        // Down by 60 px: past half, so it opens, at minimumSpeed (0.1 a second), as a downward drag's speed is negative.
+        // Down by 60 px in a frame: past half, so it opens at the flick's speed, not minimumSpeed (0.1 a second).
         b.OnBeginDrag(Pointer());
         b.OnDrag(Pointer(-60));
         b.OnEndDrag(Pointer());
-        Engine.Run(5);
+        Engine.Run(0.1f);
         Assert.Equal(1, b.Expansion);
         Assert.Equal(-150f, items[1].anchoredPosition.y, 3);
+    }
+
+    [Fact]
+    public void GridCellsKeepTheirAspectRatio()
+    {
+        var canvas = Canvas();
+        var columns = Ui("Columns", canvas, 400, 100).gameObject.AddComponent<LayoutGroupWithConstantAspectRatio>();
+        columns.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        columns.constraintCount = 4;
+        columns.aspectRatio = 2;
+        var rows = Ui("Rows", canvas, 100, 400).gameObject.AddComponent<LayoutGroupWithConstantAspectRatio>();
+        rows.constraint = GridLayoutGroup.Constraint.FixedRowCount;
+        rows.constraintCount = 4;
+        rows.aspectRatio = 2;
+        Engine.Frame();
+        Assert.Equal(new Vector2(100, 50), columns.cellSize);
+        Assert.Equal(new Vector2(200, 100), rows.cellSize);
     }
 
     [Fact]
