@@ -127,10 +127,11 @@ public class InputFeto : MonoBehaviour {
 
       // Wait until no touch happened for the given time
       while (currentTouch) {
+        yield return new WaitWhile(IsTouching);
         var startingTime = Time.time;
-        // Ends only after timeToShowTriggerAgain seconds have passed with no touch and hiding
-        // allowed. The last IsTouching call then clears currentTouch and exits the loop.
-        yield return new WaitWhile(() => Time.time - startingTime < timeToShowTriggerAgain || !CanHideLogo || IsTouching());
+        // Ends at a touch, which sets currentTouch and starts the wait again once it is released,
+        // or after timeToShowTriggerAgain seconds with no touch, or when hiding is no longer allowed.
+        yield return new WaitWhile(() => Time.time - startingTime < timeToShowTriggerAgain && CanHideLogo && !IsTouching());
         if (!CanHideLogo) {
           break;
         }

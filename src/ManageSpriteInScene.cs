@@ -32,7 +32,7 @@ public partial class ManageSpriteInScene : MonoBehaviour
 
 	/// <summary>
 	/// Runs once. Without a reference, keeps the parent's screen position at the given depth;
-	/// otherwise scales the reference's viewport position to pixels.
+	/// otherwise takes the reference's viewport position at that depth.
 	/// </summary>
 	public void Setup()
 	{
@@ -53,7 +53,7 @@ public partial class ManageSpriteInScene : MonoBehaviour
 			screenPos.x *= Screen.width;
 			screenPos.y *= Screen.height;
 			screenPos.z = depth;
-			transform.position = screenPos;
+			transform.position = refCamera.ScreenToWorldPoint(screenPos);
 		}
 		animator = GetComponent<Animator> ();
 		renderer = GetComponent<UnityEngine.SpriteRenderer>();

@@ -1127,7 +1127,6 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 	protected System.Collections.IEnumerator doSwipe(Swipe s, float time) {
 		while (swiping)
 			yield return null;
-		swiping = true;
 		int l = objectsToExpand.list.Count;
 		int[] i = new int[4];
 		bool left = s == Swipe.Left;
@@ -1142,7 +1141,6 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 		// Loading happens before the early exits, so previews are preloaded even when the swipe is
 		// cancelled.
 		load(i[3]);
-		// These early returns leave swiping true, and every later doSwipe will wait on it forever.
 		if (l <= 1)
 			yield break;
 		if (!circular) {
@@ -1151,6 +1149,7 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 			if (left && i[0] == l - 1)
 				yield break;
 		}
+		swiping = true;
 		input.blocked = true;
 		GameObject[] objects = new GameObject[]{UnityEngine.Object.Instantiate(objectsToExpand.list[i[0]].gameObject), rightObject, leftObject, UnityEngine.Object.Instantiate(objectsToExpand.list[i[3]].gameObject)};
 		objects[0].transform.parent = scene.transform;
@@ -1262,10 +1261,8 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 			t.enabled = false;
 		float initialTime = Time.time;
 		float halfTime = time / 2;
-		// Only a negative pauseTime is possible here (-1, or cap minus half, which is never
-		// positive), so the pause loop never waits; initialTime += pauseTime moves the fade-in
-		// start earlier by that amount.
-		float pauseTime = (halfTime < showHideMaximumTime) ? -1 : (showHideMaximumTime - halfTime);
+		// The pause is what the cap cuts off a half, so a capped fade still ends within time.
+		float pauseTime = (halfTime < showHideMaximumTime) ? 0 : (halfTime - showHideMaximumTime);
 		halfTime = Mathf.Min(halfTime, showHideMaximumTime);
 		while (Time.time - initialTime <= halfTime) {
 			float v = Mathf.Clamp(1 - (Time.time - initialTime) / halfTime, 0, 1);

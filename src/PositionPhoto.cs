@@ -152,6 +152,10 @@ public class PositionPhoto : MonoBehaviour, IScrollHandler, IDragHandler, IBegin
         RedrawImage();
     }
 
+    void Awake() {
+        Setup();
+    }
+
     protected void Setup() {
         // Also abandons any pinch in progress, so the next two-finger touch starts a fresh one.
         isPinching = false;

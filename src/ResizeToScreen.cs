@@ -22,7 +22,7 @@ public class ResizeToScreen : MonoBehaviour
 		if (referenceCamera == null)
 		{
             referenceCamera = GetComponentInParent<Camera>();
-            referenceCamera = Camera.main;
+            if (referenceCamera == null) referenceCamera = Camera.main;
         }
 
         referenceCollider = referenceCollider ?? GetComponent<BoxCollider>();

@@ -7,7 +7,7 @@ public class RouteMessagesToObject : MonoBehaviour
 {
     public GameObject target;
 
-    protected void SendMessageToObject(string message) { target.SendMessage(message); }
+    public void SendMessageToObject(string message) { target.SendMessage(message); }
 
-    protected void BroadcastMessageToObject(string message) { target.BroadcastMessage(message); }
+    public void BroadcastMessageToObject(string message) { target.BroadcastMessage(message); }
 }

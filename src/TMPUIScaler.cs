@@ -46,7 +46,7 @@ public class TMPUIScaler : MonoBehaviour
         textMeshPro.fontSizeMin = resizeable ? 0 : textMeshPro.fontSizeMax;
     }
 
-    void OnStart()
+    void Start()
     {
         Setup();
     }

@@ -8,6 +8,8 @@ public class TextMeshSharpener : MonoBehaviour
         TextMesh text = GetComponent<TextMesh>();
         float pixelWorldHeight = Camera.main.orthographicSize * 2 / Camera.main.pixelHeight;
         float ExtendScale = 32;
+        // Zero renders at the font's own size.
+        if (text.fontSize == 0) text.fontSize = text.font.fontSize;
         int fontSize = text.fontSize;
         // Raising fontSize and shrinking the scale by the same ratio keeps the visible size but
         // renders glyphs sharper.

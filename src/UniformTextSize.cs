@@ -15,7 +15,7 @@ public class UniformTextSize : MonoBehaviour {
     public float minSize = 2;
     public float maxSize = 20;
 
-    private List<TMPro.TMP_Text> texts;
+    private List<TMPro.TMP_Text> texts = new List<TMPro.TMP_Text>();
 
     // Use this for initialization
     void Start () {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's rendering types (UnityEngine: Texture2D, Sprite, Material, Shader, Renderer,
-// MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, MeshFilter, Mesh, TextMesh, GUITexture, Light,
+// MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, MeshFilter, Mesh, TextMesh, Font, GUITexture, Light,
 // LightmapSettings, DynamicGI, GUI, GUIStyle, Event, GUIUtility). Nothing is drawn; what the game
 // sets is kept. Bounds and screen rects are computed from transforms; each frame the renderers in
 // Camera.main's view are marked visible (OnBecameVisible/OnBecameInvisible) and OnGUI is called.
@@ -288,6 +288,7 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
+        public Font font;
         public int fontSize;
         public float characterSize = 1f;
         public float lineSpacing = 1f;
@@ -306,6 +307,12 @@ namespace UnityEngine
             float y = (a / 3) == 0 ? -h / 2 : (a / 3) == 1 ? 0 : h / 2;
             return new Bounds(new Vector3(x, y, 0), new Vector3(w, h, 0));
         }
+    }
+
+    /// <summary>A font; its default size is the importer's 16.</summary>
+    public class Font : Object
+    {
+        public int fontSize { get { return 16; } }
     }
 
     /// <summary>

@@ -56,6 +56,12 @@ public class VisualTests : GameTest
         var photo = Frame();
         photo.Opened = true;
         Engine.Frame();
+        // The empty frame takes a drag and a pinch before anything else has set it up.
+        var e = new PointerEventData(null);
+        photo.OnBeginDrag(e);
+        photo.OnEndDrag(e);
+        Touches(new Touch(0, new Vector2(590, 360), TouchPhase.Began), new Touch(1, new Vector2(690, 360), TouchPhase.Began));
+        Touches();
         photo.PickImage();
         var image = photo.GetComponent<RawImage>();
         Assert.Equal(new Rect(0.25f, 0, 0.5f, 1), image.uvRect);
@@ -64,7 +70,6 @@ public class VisualTests : GameTest
         Touches(new Touch(0, new Vector2(590, 360), TouchPhase.Began), new Touch(1, new Vector2(690, 360), TouchPhase.Began));
         Touches(new Touch(0, new Vector2(565, 360), TouchPhase.Moved), new Touch(1, new Vector2(715, 360), TouchPhase.Moved));
         Touches();
-        var e = new PointerEventData(null);
         photo.OnBeginDrag(e);
         e.delta = new Vector2(-100, 0);
         photo.OnDrag(e);
@@ -119,6 +124,16 @@ public class VisualTests : GameTest
         Touches();
         Assert.Equal(1.4f, g.transform.position.x, 4);
         Assert.Equal(0f, g.transform.position.y, 4);
+
+        // The logo shows again a second after the last touch ends; a touch meanwhile restarts the wait.
+        feto.CanHideLogo = true;
+        Engine.Run(0.5f);
+        Touches(new Touch(0, new Vector2(640, 360), TouchPhase.Began));
+        Touches();
+        Engine.Run(0.8f);
+        Assert.False(feto.logoAnimator.GetBool("ShowLogo"));
+        Engine.Run(0.4f);
+        Assert.True(feto.logoAnimator.GetBool("ShowLogo"));
     }
 
     static ManageSpriteInScene PopUp(Transform parent, float time)
@@ -142,6 +157,12 @@ public class VisualTests : GameTest
         var text = sprite.GetComponentInChildren<TextMeshPro>();
         Assert.True(sprite.GetComponent<SpriteRenderer>().enabled && text.enabled);
         Assert.Equal(new Vector3(0, 0, 0), sprite.transform.position);
+        // A reference GUI texture's viewport point is taken through the camera.
+        var placed = PopUp(new GameObject("Mother").transform, -1);
+        placed.reference = new GameObject("Spot").AddComponent<GUITexture>();
+        placed.reference.transform.position = new Vector3(0.5f, 0.5f, 0);
+        placed.gameObject.SetActive(true);
+        Assert.Equal(new Vector3(0, 0, 0), placed.transform.position);
 
         Engine.Run(1.5f);
         Assert.False(sprite.enabled);
@@ -170,6 +191,26 @@ public class VisualTests : GameTest
         Assert.Equal(1, acted);
         Assert.False(sprite.enabled);
         Assert.False(sprite.GetComponent<SpriteRenderer>().enabled);
+    }
+
+    [Fact]
+    public void ScreenFittersTakeTheirCameraAndDefaults()
+    {
+        // Under a camera that is not the main one, the board is fitted to that camera's view.
+        Camera(new Vector3(0, 0, -10));
+        var board = Host.Child("Board", Camera(new Vector3(100, 0, -10), "Untagged"));
+        board.AddComponent<BoxCollider>().center = new Vector3(0, 0, 10);
+        board.AddComponent<ResizeToScreen>();
+        // A TextMesh at font size 0 is sharpened from the font's own size: 16 / (10 / 720 * 32) = 36.
+        var mesh = new GameObject("Label").AddComponent<TextMesh>();
+        mesh.font = new Font();
+        mesh.gameObject.AddComponent<TextMeshSharpener>();
+        // The editor validates before Start has gathered the texts.
+        new GameObject("Captions").AddComponent<UniformTextSize>().SendMessage("OnValidate");
+        Engine.Frame();
+        Assert.Equal(100f, board.transform.position.x, 3);
+        Assert.Equal(36, mesh.fontSize);
+        Assert.Equal(16 / 36f, mesh.transform.localScale.x, 4);
     }
 
     class Post : FacebookWriteOperation
