@@ -34,6 +34,10 @@ public class EnableDiaperHelp : MonoBehaviour {
 	}
 
 	void OnDisable () {
+		this.CancelInvoke("Setup");
+		if (this.hand == null) {
+			this.hand = this.GetComponent<MoveHandBase>();
+		}
 		this.hand.enabled = false;
 	}
 }

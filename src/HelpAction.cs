@@ -68,7 +68,7 @@ public class HelpAction : MonoBehaviour {
 			o.SetActive(false);
 
 		// With no element given, the highest priority having any usable element wins, and a random
-		// one of those runs; if none qualifies executed stays true.
+		// one of those runs; if none qualifies the help ends at once.
 		if (element == null) {
 			foreach (int key in this.orderedKeys) {
 				List<HelpElement> toRandom = new List<HelpElement>();
@@ -84,6 +84,8 @@ public class HelpAction : MonoBehaviour {
 				toRandom[this.r.Next(toRandom.Count)].execute(this);
 				break;
 			}
+			if (this.executed)
+				this.terminated();
 		} else {
 			this.executed = false;
 			element.execute(this);
@@ -110,6 +112,7 @@ public class HelpAction : MonoBehaviour {
 		foreach (GameObject o in this.disableDuringHelp)
 			o.SetActive(false);
 
+		this.executed = false;
 		element.execute(this);
 	}
 

@@ -144,6 +144,7 @@ public abstract class MoveHandBase : MonoBehaviour {
 	}
 	void OnDisable() {
 		this.StopAllCoroutines();
+		this.showHandCounter = 0;
 		this.Setup(false);
 		if (this.handBar)
 			this.handBar.enabled = false;

@@ -425,10 +425,10 @@ public class SequenceWaitCameraMovements : SequenceAction {
 		        	break;
 		        case Direction.All:
 					// In All mode each frame adds the rotation angle since the previous frame plus
-					// the field-of-view change, so zooming in (fov falling) subtracts from the
-					// total; the sum must reach minMovements, 180 by default.
+					// the field-of-view change, either way, times zoomWeight; the sum must reach
+					// minMovements, 180 by default.
 					currentMovement += Mathf.Abs (Quaternion.Angle(movements.GetComponent <Camera>().transform.localRotation, oldRotation));
-					currentMovement += movements.fovCamera.fieldOfView - oldZoom;
+					currentMovement += Mathf.Abs (movements.fovCamera.fieldOfView - oldZoom) * zoomWeight;
 		        	end = (currentMovement >= minMovements);
 		        	break;
 	        }

@@ -130,13 +130,13 @@ public class ShowTextAction : MonoBehaviour
         foreach (Renderer r in objects)
         {
             Color c = r.material.color;
-            c.a = objectsTransparency;
+            c.a = !back ? objectsTransparency : 0;
             r.material.color = c;
         }
         foreach (TextMeshPro r in textObjects)
         {
             Color c = r.color;
-            c.a = objectsTransparency;
+            c.a = !back ? objectsTransparency : 0;
             r.color = c;
         }
         foreach (Renderer r in hiddenObjects)

@@ -17,7 +17,7 @@ public class SlidesList : MonoBehaviour {
         if (objective != null && !SwapScene.GetScene(this.transform).objectiveManager.currentDynamicObjectives.Select(o => o.objectiveName).Contains(objective.objectiveName)) {
             return;
         }
-        controller.Show(slides);
+        controller.Show(Application.platform == RuntimePlatform.IPhonePlayer ? iOSSlides : slides);
     }
 
     void Start() {

@@ -117,6 +117,52 @@ public class HelpTests : GameTest
         BackStack.getBackStack().goBack();
         Assert.False(DrLive() || marks[1].enabled);
         Assert.True(help.executed && !help.GetComponent<ButtonInput>().clicked);
+
+        // One help at a time, however it started; with none usable the press ends at once.
+        help.startHelpElement(elements[0]);
+        Tap();
+        Assert.True(marks[0].enabled && !marks[1].enabled);
+        BackStack.getBackStack().goBack();
+        elements[1].enabled = elements[2].enabled = false;
+        Tap();
+        Assert.False(DrLive() || help.GetComponent<ButtonInput>().clicked);
+        Assert.True(help.disableDuringHelp[0].activeSelf);
+    }
+
+    [Fact]
+    public void DiaperHelpShowsTheButtonHandAfterItsDelayAndTheHandWaitsForTheBar()
+    {
+        var scene = Room();
+        var diaper = Host.Child("Diaper", scene.objectiveManager.transform).AddComponent<ObjectiveDiaper>();
+        diaper.objectiveName = "diaper";
+        var info = Host.Child("Bar", scene.transform).AddComponent<BarDragInfo>();
+        info.expansion = 0;
+        var g = Host.Child("Hand", scene.transform);
+        g.SetActive(false);
+        var hand = g.AddComponent<HandBase>();
+        var move = g.AddComponent<MoveHandButton>();
+        move.enabled = false;
+        move.button = Help().GetComponent<MyButton>();
+        move.handBar = Host.Child("BarHand", scene.transform).AddComponent<HandDragBar>();
+        move.handBar.bar = info;
+        var help = g.AddComponent<EnableDiaperHelp>();
+        help.objectives = new[] { diaper };
+        help.helpAction = move.button.GetComponent<HelpAction>();
+        help.helpElement = Element(0);
+        g.SetActive(true);
+
+        help.enabled = false;
+        Engine.Run(3.5f);
+        Assert.False(move.enabled);
+        help.enabled = true;
+        Engine.Run(3.5f);
+        Assert.True(move.enabled && !hand.visible);
+        help.enabled = false;
+        help.enabled = true;
+        Engine.Run(3.5f);
+        info.expansion = 1;
+        Engine.Run(0.5f);
+        Assert.True(hand.visible);
     }
 
     [Fact]
@@ -160,6 +206,22 @@ public class HelpTests : GameTest
         BackStack.getBackStack().goBack();
         Engine.Run(1.5f);
         Assert.False(hand.visible || hand.enabled || DrLive());
+    }
+
+    [Fact]
+    public void TextPanelFadesInAndBackOut()
+    {
+        var panel = Host.Child("Panel", Room().transform).AddComponent<ShowTextAction>();
+        panel.plane = Host.Child("Plane", panel.transform).AddComponent<MeshRenderer>();
+        panel.plane.sharedMaterial = new Material((Shader)null);
+        var text = Host.Child("Text", panel.transform).AddComponent<TMPro.TextMeshPro>();
+        panel.textObjects = new[] { text };
+        panel.ActionSelected();
+        Engine.Run(1.2f);
+        Assert.Equal(1f, text.color.a);
+        panel.goBack();
+        Engine.Run(1.2f);
+        Assert.Equal(0f, text.color.a + panel.plane.material.color.a);
     }
 
     [Fact]
