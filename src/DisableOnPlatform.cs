@@ -5,8 +5,8 @@ public class DisableOnPlatform : MonoBehaviour {
 
 	void Start() {
 		bool disable = false;
-		// Only the Android setting disables the object; IOS keeps it active.
-		disable = this.platform == Platform.Android;
+		// Disables the object only on a device of its platform.
+		disable = this.platform == Platform.Android ? Application.platform == RuntimePlatform.Android : Application.platform == RuntimePlatform.IPhonePlayer;
 		if (disable)
 			this.gameObject.SetActive(false);
 	}

@@ -27,7 +27,7 @@ public class DontShutDownScreen : MonoBehaviour
         Pause = false;
     }
 
-    void FixedUpdate()
+    void Update()
     {
         bool currentPause = Time.timeScale == 0f;
         if (_pause != currentPause)

@@ -71,13 +71,14 @@ public class MySceneManager : MonoBehaviour
     /// </summary>
     protected IEnumerator loadSceneCoroutine(string next)
     {
-        unloaded = false;
+        // With no current scene, as when a load is restarted while the next scene is still
+        // loading, there is nothing to fade out.
+        unloaded = current == null;
         if(current != null)
         {
             current.exitSwap();
         }
-        // Set by completeDisabled once the old scene's fade-out routine ends; with no current
-        // scene this loop never ends.
+        // Set by completeDisabled once the old scene's fade-out routine ends.
         while(!unloaded)
         {
             yield return null;
@@ -250,8 +251,7 @@ public class MySceneManager : MonoBehaviour
 		((PlayGames.PlayGamesData)getCurrent().data[playGamesDataString].data).connected = true;
 		((PlayGames.PlayGamesData)getCurrent().data[playGamesDataString].data).change();
 
-		// Tests clientId yet passes clientIdGold to setup.
-		if(clientId != string.Empty)
+		if(clientIdGold != string.Empty)
 		{
             PlayGames.firstSetup(clientIdGold);
 		}

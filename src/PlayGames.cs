@@ -267,9 +267,9 @@ public class PlayGames : MonoBehaviour
 
         firstSetup(clientId);
 
-        // Waits while another state change holds operation, so two sign-in flows never share the
+        // Waits while another sign-in, submit or refresh holds operation, so they never share the
         // completed and error fields.
-        while ((isChangingState() && operation) || iosAuthenticating)
+        while (operation || iosAuthenticating)
             yield return null;
 
         changingState++;
@@ -315,9 +315,8 @@ public class PlayGames : MonoBehaviour
 
         changingState++;
 
-        // changingState is raised first, so this loop also waits for its own increment while
-        // another change is in flight.
-        while (isChangingState() || operation || iosAuthenticating)
+        // changingState is raised first; the loop waits while another change is in flight.
+        while (changingState > 1 || operation || iosAuthenticating)
             yield return null;
 
         PlayGameServices.signOut();
@@ -456,7 +455,7 @@ public class PlayGames : MonoBehaviour
     {
         if (currentLeaderboard == null) {
             // The array has leaderboardSize + 1 slots. Ranks 1 to leaderboardSize use their own
-            // index, and slot 0 stays empty unless the player is outside the top range.
+            // index, and slot 0 stays empty.
             currentLeaderboard = new LeaderboardEntry[leaderboardSize+1];
 
             for (int i = 0; i < leaderboardSize+1; i++) {
@@ -481,6 +480,7 @@ public class PlayGames : MonoBehaviour
         }
 
         operation = true;
+        error = null;
         numericCompleted = 0;
 
         normalizeLeaderboard();

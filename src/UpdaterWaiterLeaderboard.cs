@@ -18,8 +18,6 @@ public class UpdaterWaiterLeaderboard : UpdaterWaiter {
         get; protected set;
     }
     protected override IEnumerator doWaiter() {
-		// Stops any earlier update run, which also clears updating set by that run.
-		StopAllCoroutines ();
 		CancelInvoke ();
 		
 		foreach(SyncronizeTextWithLeaderboard sync in GetComponentsInChildren<SyncronizeTextWithLeaderboard>(true)) {

@@ -155,6 +155,8 @@ namespace Prime31
         public static string playerName = "Player";
         /// <summary>When set, every sign-in fails, as with no network or a refused sign-in.</summary>
         public static bool signInFails;
+        /// <summary>When set, score loads fail while signed in, as when the network drops.</summary>
+        public static bool loadsFail;
 
         static bool signedIn, signedInBefore;
         /// <summary>Scores per leaderboard, per player: (name, best score).</summary>
@@ -169,7 +171,7 @@ namespace Prime31
             KeyValuePair<string, long> s;
             return boards.TryGetValue(leaderboardId, out board) && board.TryGetValue(id, out s) ? s.Value : -1;
         }
-        public static void resetForTest() { signedIn = signedInBefore = signInFails = false; boards.Clear(); playerId = "local-player"; playerName = "Player"; }
+        public static void resetForTest() { signedIn = signedInBefore = signInFails = loadsFail = false; boards.Clear(); playerId = "local-player"; playerName = "Player"; }
 
         public static bool isSignedIn() { return signedIn; }
 
@@ -207,7 +209,7 @@ namespace Prime31
         /// <summary>Best first; centered on the player gives the scores around the player's rank.</summary>
         public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalBest)
         {
-            if (!signedIn) { GPGManager.LoadFailed(leaderboardId, "not signed in"); return; }
+            if (!signedIn || loadsFail) { GPGManager.LoadFailed(leaderboardId, signedIn ? "network error" : "not signed in"); return; }
             Dictionary<string, KeyValuePair<string, long>> board;
             if (!boards.TryGetValue(leaderboardId, out board)) board = new Dictionary<string, KeyValuePair<string, long>>();
             var ranked = board.OrderByDescending(p => p.Value.Value).Select((p, i) => new GPGScore

@@ -83,7 +83,7 @@ public class PlayGamesTests : GameTest
         page.SetActive(true);
         book.updateAll();
         Assert.False(book.updated);
-        RunUntil(() => book.updated, 2);
+        RunUntil(() => book.updated && waiter.finished, 2);
         Assert.Equal("Player", text.text);
 
         var screen = Screen(scene);
@@ -107,6 +107,24 @@ public class PlayGamesTests : GameTest
         screen.gameObject.SetActive(true);
         Assert.Equal(1, notLoaded);
         Assert.Empty(Shown(screen));
+    }
+
+    [Fact]
+    public void ARefreshAfterAFailedLoadSucceedsAndSignOutEnds()
+    {
+        var pg = Begin(40, 25).playGames;
+        string err = null;
+        PlayGameServices.loadsFail = true;
+        pg.StartCoroutine(pg.refreshLeaderboard(e => err = e));
+        Assert.Equal("network error", err);
+        PlayGameServices.loadsFail = false;
+        pg.StartCoroutine(pg.refreshLeaderboard(e => err = e));
+        Assert.Null(err);
+
+        pg.StartCoroutine(pg.disconnect());
+        Engine.Frame();
+        Assert.False(pg.isConnected());
+        Assert.False(pg.isChangingState());
     }
 
     [Fact]

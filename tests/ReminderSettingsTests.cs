@@ -143,6 +143,9 @@ public class ReminderSettingsTests : GameTest
         Time.timeScale = 1;
         Engine.Frame();
         Assert.Equal(SleepTimeout.SystemSetting, Screen.sleepTimeout);
+        Time.timeScale = 0;
+        Engine.Frame();
+        Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
         link.Open();
         Assert.Equal(link.goldUrl, Application.openedURL);
     }

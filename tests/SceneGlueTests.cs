@@ -147,6 +147,19 @@ public class SceneGlueTests : GameTest
         Assert.All(toys.transform.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
     }
 
+    [Fact]
+    public void DisableOnPlatformActsOnlyOnItsDevice()
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        var android = new GameObject("android");
+        android.AddComponent<DisableOnPlatform>().platform = DisableOnPlatform.Platform.Android;
+        var ios = new GameObject("ios");
+        ios.AddComponent<DisableOnPlatform>().platform = DisableOnPlatform.Platform.IOS;
+        Engine.Frame();
+        Assert.True(android.activeSelf);
+        Assert.False(ios.activeSelf);
+    }
+
     class Counted : AutomataState
     {
         public int entered;

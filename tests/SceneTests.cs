@@ -31,6 +31,12 @@ public class SceneTests : GameTest
         Engine.Run(1.5f);
         Assert.Equal(0f, fade.factor);
         Assert.NotNull(GameObject.Find("SceneManager"));
+
+        // A load asked again while the next scene is still loading shows that scene.
+        manager.loadScene(Host.RoomScene);
+        RunUntil(() => MySceneManager.getCurrent() == null);
+        manager.loadScene(Host.RoomScene);
+        RunUntil(() => MySceneManager.getCurrent() != null && MySceneManager.getCurrent().enabled, 5);
     }
 
     [Fact]
