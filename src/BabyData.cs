@@ -20,7 +20,7 @@ public class BabyData : BaseData
     /// <summary>
     /// Any non-zero color reads as true.
     /// </summary>
-    public bool black { get { return color != 0; } set { color = 2; change(); } }
+    public bool black { get { return color != 0; } set { if (value != black) color = value ? 2 : 0; change(); } }
     public int color = 0;
     public int hairNumber = 5;
     public int eyeNumber = 1;
@@ -214,6 +214,7 @@ public class BabyData : BaseData
         dataInt(ref firstTooth, "firstTooth");
         dataIntArray(ref teethNextCouples, "teethNextCouples");
         dataInt(ref talkingAbility, "talkingAbility");
+        dataBool(ref cap, "cap");
     }
 
     public void GenerateChildren()

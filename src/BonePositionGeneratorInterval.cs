@@ -23,7 +23,7 @@ public class BonePositionGeneratorInterval : BonePositionGeneratorBase
             n[i] = normalized;
             // Spreads numberOfSteps + 1 samples evenly, both ends included; 0 to 1 with 4 steps
             // gives 0, 0.25, 0.5, 0.75, 1.
-            t[i] = startTime + (stopTime - startTime) * i / (n1 - 1);
+            t[i] = startTime + (stopTime - startTime) * i / Mathf.Max(n1 - 1, 1);
         }
 
         return getBones(b, t, n, isPlaying);

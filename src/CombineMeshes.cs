@@ -30,5 +30,7 @@ public class CombineMeshes : MonoBehaviour
         // not applied twice.
         transform.position = Vector3.zero;
         transform.rotation = Quaternion.identity;
+        // Its own filter may have been among the hidden sources; the combined mesh shows on it.
+        gameObject.SetActive(true);
     }
 }

@@ -98,12 +98,11 @@ public class CrawlAction : MonoBehaviour {
 		// reflected.
 		float barHeight = this.barSize * Screen.height;
 		float barY = this.barPosition * Screen.height - barHeight / 2;
-		// Integer texture sizes divide as ints here, so a 300x100 bar gives a ratio of 3 but a
-		// 250x100 bar gives 2, not 2.5.
-		float barRatio = this.bar.width / this.bar.height;
+		// A 250x100 bar gives a ratio of 2.5.
+		float barRatio = (float)this.bar.width / this.bar.height;
 		float barWidth = barRatio * barHeight;
 		float barX = Screen.width / 2f - barWidth / 2;
-		float indicatorRatio = this.babyIndicator.width / this.babyIndicator.height;
+		float indicatorRatio = (float)this.babyIndicator.width / this.babyIndicator.height;
 		float indicatorWidth = indicatorRatio * barHeight;
 		float indicatorX = Screen.width / 2f;
 		// Width of the indicator part that should stay off the bar at each end, scaled to the
@@ -176,7 +175,9 @@ public class CrawlAction : MonoBehaviour {
 		this.inputStack.disableInputs(this.inputs, true, false);
 		if (this.currentAnimation != null)
 			StopCoroutine(this.currentAnimation);
-		// Restarting replaces any running start/stop so two fades never drive fadeCamera at once.
+		// Restarting replaces any running start/stop, and halts its fade, so two fades never drive
+		// fadeCamera at once.
+		StopAllCoroutines();
 		this.currentAnimation = this.start();
 		StartCoroutine(this.currentAnimation);
 	}
@@ -189,6 +190,7 @@ public class CrawlAction : MonoBehaviour {
 			return;
 		if (this.currentAnimation != null)
 			StopCoroutine(this.currentAnimation);
+		StopAllCoroutines();
 		this.currentAnimation = this.stop();
 		StartCoroutine(this.currentAnimation);
 	}

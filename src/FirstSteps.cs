@@ -330,9 +330,9 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
         else
             minigame = minigames[r.Next(minigames.Length)].minigameIndex;
 
-        // Maps the chosen value to an array position. When no position equals it, FirstOrDefault
-        // yields 0.
-        minigame = minigames.Select((m, i) => (i != minigame) ? -1 : i).Where((i) => i >= 0).FirstOrDefault();
+        // Maps the chosen minigameIndex to its array position. When no position has it,
+        // FirstOrDefault yields 0.
+        minigame = minigames.Select((m, i) => (m.minigameIndex != minigame) ? -1 : i).Where((i) => i >= 0).FirstOrDefault();
 
         // With the objective already completed, the baby only walks and no minigames or win are
         // triggered.

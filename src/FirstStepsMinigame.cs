@@ -237,12 +237,11 @@ public class FirstStepsMinigameArrows : FirstStepsMinigame
     /// </summary>
     private IEnumerator ManageEquilibrium()
     {
-        // The min and max arguments are ignored, and the magnitude always comes from the
-        // initial-position range.
+        // A random direction with a magnitude between min and max.
         var randomVector = new System.Func<float, float, Vector2>((min, max) =>
         {
             Vector2 n = new Vector2(2f * (float)r.NextDouble() - 1f, 2f * (float)r.NextDouble() - 1f);
-            return n.normalized * Mathf.Lerp(settings.minInitialPosition, settings.maxInitialPosition, (float)r.NextDouble());
+            return n.normalized * Mathf.Lerp(min, max, (float)r.NextDouble());
         });
 
         currentPosition = randomVector(settings.minInitialPosition, settings.maxInitialPosition);

@@ -65,7 +65,7 @@ public class FirstStepsMinigamePoints : FirstStepsMinigame {
     yield return StartCoroutine(this.RandomPlacements(touchButton, randomPlacements, settings.numberOfPoints, intermediateWait, (i, placement) => {
       placement.SetBool(firstBool, i == 0);
       placement.SetBool(lastBool, i == settings.numberOfPoints - 1);
-      // currentPoint is 0 while placing, so only the first point starts enabled.
+      // Points already reached by taps start enabled; before any tap, only the first.
       placement.SetBool(enabledBool, currentPoint >= i);
       placement.SetTrigger(showTrigger);
 
@@ -108,7 +108,7 @@ public class FirstStepsMinigamePoints : FirstStepsMinigame {
     // reaches 3 and calls Success.
     if (++currentPoint < currentPlacements.Count) {
       currentPlacements.ElementAt(currentPoint).SetBool(enabledBool, true);
-    } else {
+    } else if (currentPoint >= settings.numberOfPoints) {
       Success();
     }
   }

@@ -86,6 +86,8 @@ public class MinigameAction : MonoBehaviour
 			// Calls the parameterless iterator method, not MonoBehaviour.StartCoroutine, so it
 			// only builds the enumerator.
 			currentAnimation = StartCoroutine ();
+			// Also halts any Fade still running so two fades cannot fight over the factor.
+			StopAllCoroutines ();
 			StartCoroutine (currentAnimation);
 		}
 	}

@@ -23,7 +23,10 @@ public class Paperella : MonoBehaviour, TouchGesture.ITouchGesture
 
 	public void deleted ()
 	{
-		GetComponent<InputObject> ().enabled = false;
+		InputObject inputObject = GetComponent<InputObject> ();
+		if (inputObject) {
+			inputObject.enabled = false;
+		}
 		// Asks parents to rescan inputs now that this object no longer takes input.
 		SendMessageUpwards ("rescanInputStackFast", SendMessageOptions.DontRequireReceiver);
 	}

@@ -13,6 +13,7 @@ public class PlaySpecificAudioClipBehaviour : StateMachineBehaviour {
         if (audioSource == null)
             audioSource = animator.GetComponentInChildren<AudioSource>();
         audioSource.clip = clip;
+        audioSource.loop = loop;
         audioSource.Play();
     }
 

@@ -10,9 +10,8 @@ public class SetFloatParameterWhenEntering : MonoBehaviour {
     protected bool isPlayed = false;
 
     private void OnTriggerEnter(Collider other) {
-        // After the first contact, the animator is looked up again on every contact, replacing any
-        // assigned one.
-        if (animator == null || isPlayed) {
+        // With none assigned, the animator is looked up among the children.
+        if (animator == null) {
             animator = GetComponentInChildren<Animator>();
         }
         isPlayed = true;

@@ -314,8 +314,8 @@ public class Talk : MonoBehaviour, DragGesture.IDragGesture
         // Looping clip of maximumSeconds at 44100 Hz, the same rate Stop uses to convert time to
         // samples.
         audioSourcePlayback.clip = Microphone.Start(null, true, maximumSeconds, 44100);
-        // Blocks until the microphone reports its first sample.
-        while (Microphone.GetPosition(null) <= 0) { }
+        // Blocks until the microphone reports its first sample, or at once when it is not recording.
+        while (Microphone.GetPosition(null) <= 0 && Microphone.IsRecording(null)) { }
         Invoke("Stop", maximumSeconds);
 
 

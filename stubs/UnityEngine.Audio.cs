@@ -109,7 +109,8 @@ namespace UnityEngine
     }
 
     /// <summary>One device, "Microphone". While recording, the position advances with unscaled time and the
-    /// clip fills with the samples given to SetInput (silence by default); the first sample arrives at once.</summary>
+    /// clip fills with the samples given to SetInput (silence by default); the first sample arrives at once.
+    /// SetInput(null) takes the device away: as in Unity then, Start gives null and nothing records.</summary>
     public static class Microphone
     {
         static float[] input = new float[0];
@@ -124,13 +125,14 @@ namespace UnityEngine
             Engine.ResetStatics += () => { input = new float[0]; recording = null; written = 0; };
         }
 
-        public static string[] devices { get { return new[] { "Microphone" }; } }
+        public static string[] devices { get { return input == null ? new string[0] : new[] { "Microphone" }; } }
 
-        /// <summary>Stand-in set-up: the sound the device hears, mono samples from the start of a recording.</summary>
-        public static void SetInput(float[] samples) { input = samples ?? new float[0]; }
+        /// <summary>Stand-in set-up: the sound the device hears, mono samples from the start of a recording; null: no device.</summary>
+        public static void SetInput(float[] samples) { input = samples; }
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
+            if (input == null) return recording = null;
             recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
             recordingLoop = loop;
             startTime = Time.unscaledTime;
@@ -156,7 +158,7 @@ namespace UnityEngine
             if (now > written)
             {
                 var chunk = new float[Math.Min(now - written, recording.samples)];
-                for (int i = 0; i < chunk.Length; i++) { int k = now - chunk.Length + i; chunk[i] = k < input.Length ? input[k] : 0f; }
+                for (int i = 0; i < chunk.Length; i++) { int k = now - chunk.Length + i; chunk[i] = input != null && k < input.Length ? input[k] : 0f; }
                 recording.SetData(chunk, (now - chunk.Length) % recording.samples);
                 written = now;
             }

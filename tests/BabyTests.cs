@@ -92,6 +92,11 @@ public class BabyTests : GameTest
         Assert.Single(baby.ClothesLayers[1].Cast<Transform>());
         Assert.False(baby.hideList[0].GetComponent<Renderer>().enabled);
         Assert.Equal(0.05f, baby.DressesTickness);
+
+        data.Cap = true;
+        var reloaded = new BabyData { dataName = "baby" };
+        reloaded.load();
+        Assert.True(reloaded.cap);
     }
 
     [Fact]

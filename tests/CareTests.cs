@@ -219,8 +219,12 @@ public class CareTests : GameTest
             item = Item(root, "stars", Cathegory.Quilt, Engine.Prefab("folded"));
             item.quiltNumber = 2;
             item.gameObject.AddComponent<QuiltChanger>().quiltManager = quilt;
+            var bed = Host.Child("Bed", root);
+            bed.AddComponent<MeshFilter>().sharedMesh = Host.Child("Side", bed.transform).AddComponent<MeshFilter>().sharedMesh = new Mesh();
+            bed.AddComponent<CombineMeshes>();
         };
         Room(cradle);
+        Assert.True(scene.transform.Find("Bed").gameObject.activeSelf && !scene.transform.Find("Bed/Side").gameObject.activeSelf);
         Assert.Same(textures[0], quilt.GetComponent<Renderer>().material.mainTexture);
         item.insert(true);
         Engine.Frame();

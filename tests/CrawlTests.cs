@@ -48,7 +48,8 @@ public class CrawlTests : GameTest
         crawl.fadeCamera = root.Find("Fade").GetComponent<FullscreenFade>();
         crawl.anim = Add<Animation>("Path", root);
         crawl.anim.AddClip(new AnimationClip { name = "crawl", length = 10 }, crawl.animationName = "crawl");
-        crawl.bar = crawl.babyIndicator = crawl.timeIndicator = new Texture2D(2, 1);
+        crawl.bar = crawl.timeIndicator = new Texture2D(2, 1);
+        crawl.babyIndicator = new Texture2D(1, 2);
         crawl.minimumInitialWaitForFalling = crawl.maximumInitialWaitForFalling = 4;
         crawl.minimumFallings = 1;
         crawl.maximumFallings = 2;
@@ -61,6 +62,8 @@ public class CrawlTests : GameTest
         crawl.bookBar = Add<BarDragInfo>("Bar", root).gameObject;
         crawl.bookButton = Add<MyButton>("Book", crawl.bookBar.transform);
         Show(root);
+        var indicator = (Rect)typeof(CrawlAction).GetField("indicatorRect", (System.Reflection.BindingFlags)36).GetValue(crawl);
+        Assert.Equal(crawl.barSize * Screen.height / 2, indicator.width, 3);
         var path = crawl.anim["crawl"];
         crawl.playAnimation.act();
         RunUntil(() => baby.GetComponent<Animator>().GetBool("crawlingDown"), 10);
@@ -101,8 +104,9 @@ public class CrawlTests : GameTest
         return g.GetComponent<T>() ?? g.AddComponent<T>();
     }
 
-    /// <summary>The walking game, started: a baby whose Walk state tells "walking normally", 3 lives, minigames balance 0,
-    /// points 1, numbers 2 (3 points in 1 s), all but play's bit set today; 4 s of walking, 2 minigames.</summary>
+    /// <summary>The walking game, started: a baby whose Walk state tells "walking normally", 3 lives, minigames balance 0
+    /// (inactive, so left out, unless played), points 1, numbers 2 (3 points in 1 s), all but play's bit set today; 4 s of
+    /// walking, 2 minigames.</summary>
     void Steps(int play)
     {
         var root = Room();
@@ -175,6 +179,7 @@ public class CrawlTests : GameTest
             m.onSuccess.AddListener(() => succeeded++);
         }
         Show(root);
+        balance.gameObject.SetActive(play == 0);
         objective.extraParam = 7 & ~(1 << play);
         steps.gameObject.SetActive(true);
     }

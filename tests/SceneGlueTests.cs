@@ -30,6 +30,12 @@ public class SceneGlueTests : GameTest
         action.tagName = "Player";
         action.action.AddListener(() => fired++);
         zone.AddComponent<ActionWhenEntering>().action.AddListener(() => any++);
+        var lamp = new GameObject("lamp").AddComponent<Animator>();
+        var set = zone.AddComponent<SetFloatParameterWhenEntering>();
+        set.animator = lamp;
+        set.tagName = "Player";
+        set.parameterName = "on";
+        set.parameterValue = 1;
 
         Box("ball", new Vector3(0.5f, 0, 0));
         Engine.Frame();
@@ -39,6 +45,7 @@ public class SceneGlueTests : GameTest
         Box("player", new Vector3(-0.5f, 0, 0), "Player");
         Engine.Run(0.3f);
         Assert.Equal(1, fired);
+        Assert.Equal(1, lamp.GetFloat("on"));
         Assert.False(door.activeSelf);
         Engine.Run(0.3f);
         Assert.True(door.activeSelf);

@@ -125,6 +125,10 @@ public class TalkTests : GameTest
         Engine.Run(4);
         Assert.False(baby.state.talk);
         Assert.Equal(0, baby.blockCry);
+
+        Microphone.SetInput(null);
+        Hold(1);
+        Assert.Equal(1f, AudioListener.volume);
     }
 
     [Fact]
