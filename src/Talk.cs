@@ -267,7 +267,7 @@ public class Talk : MonoBehaviour, DragGesture.IDragGesture
          if (info.start)
         {
             // Recording can start only once the button is fully shown.
-            if (graphic.color.a == 1f)
+            if (graphic.canvasRenderer.GetAlpha() == 1f)
             {
                 // Non-premium players at the cap get the text box and no recording.
                 if(!objectsData.premium && babyData.talkingAbility >= maxNonPremiumSteps)

@@ -18,6 +18,8 @@ public class UpdaterWaiterLeaderboard : UpdaterWaiter {
         get; protected set;
     }
     protected override IEnumerator doWaiter() {
+		// start() has stopped any earlier update run; this clears updating set by that run.
+		updating = false;
 		CancelInvoke ();
 		
 		foreach(SyncronizeTextWithLeaderboard sync in GetComponentsInChildren<SyncronizeTextWithLeaderboard>(true)) {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI: graphics, Button, Toggle, ToggleGroup, InputField,
-// layout groups and LayoutRebuilder; UnityEngine: Canvas, CanvasGroup, RectOffset). Nothing is
+// layout groups and LayoutRebuilder; UnityEngine: Canvas, CanvasGroup, CanvasRenderer, RectOffset). Nothing is
 // drawn. After LateUpdate the canvas update sizes root canvases to the screen, sends
 // OnRectTransformDimensionsChange, lays out the layout groups marked for rebuild and updates
 // the TextMeshPro texts that changed.
@@ -55,6 +55,28 @@ namespace UnityEngine
     }
 
     /// <summary>Keeps its values; a change is broadcast as OnCanvasGroupChanged to the group's objects.</summary>
+    /// <summary>A graphic's alpha on its canvas; a cross-fade reaches its target after its duration.</summary>
+    public class CanvasRenderer : Component
+    {
+        float from = 1f, to = 1f, start, duration;
+        bool unscaled;
+
+        float now { get { return unscaled ? Time.unscaledTime : Time.time; } }
+
+        public float GetAlpha() { return now - start >= duration ? to : Mathf.Lerp(from, to, (now - start) / duration); }
+
+        public void SetAlpha(float alpha) { from = to = alpha; duration = 0; }
+
+        internal void Fade(float alpha, float time, bool ignoreTimeScale)
+        {
+            from = GetAlpha();
+            to = alpha;
+            unscaled = ignoreTimeScale;
+            start = now;
+            duration = time;
+        }
+    }
+
     public class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
@@ -80,8 +102,10 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
-        /// <summary>Unity fades the canvas renderer's alpha and leaves color as it is; nothing is drawn here, so nothing changes.</summary>
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
+        public CanvasRenderer canvasRenderer { get { var r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); } }
+
+        /// <summary>Fades the canvas renderer's alpha over duration and leaves color as it is.</summary>
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.Fade(alpha, duration, ignoreTimeScale); }
     }
 
     public abstract class MaskableGraphic : Graphic { }

@@ -48,7 +48,8 @@ public class TalkTests : GameTest
         };
         MySceneManager.getManager().loadScene(Host.RoomScene);
         RunUntil(() => talk != null && talk.isActiveAndEnabled);
-        Engine.Frame();
+        // The button takes a press once it has faded in.
+        Engine.Run(talk.timeShow);
     }
 
     /// <summary>Presses the button and keeps it pressed for the seconds given.</summary>
