@@ -95,14 +95,14 @@ namespace UnityEngine.UI
 {
     // ---------------------------------------------------------------- graphics
 
-    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
-        public CanvasRenderer canvasRenderer { get { var r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); } }
+        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 
         /// <summary>Fades the canvas renderer's alpha over duration and leaves color as it is.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.Fade(alpha, duration, ignoreTimeScale); }
