@@ -246,10 +246,10 @@ public class Baby : ExtendedMonoBehaviour
         foreach (string id in ids)
         {
             {
-                GameObject _drs = null;
-                dressReferences.Objects.TryGetValue(id, out _drs);
+                GameObject dress = null;
+                dressReferences.Objects.TryGetValue(id, out dress);
                 // Ids missing from the saved references are skipped.
-                if (_drs == null) continue;
+                if (dress == null) continue;
             }
             // Default parent is the first clothes layer, or the baby itself. A Dressable layer
             // name picks the matching layer.

@@ -20,18 +20,18 @@ public class DiaperConfigurator : MonoBehaviour {
 	/// </summary>
 	protected void OnEnable() {
 		this.Awake();
-		bool b = false;
+		bool anyInTime = false;
 		currentObjective = null;
 		foreach (var m in objectives)
 			if (m.inTime) {
 				currentObjective = m;
-				b = true;
+				anyInTime = true;
 				break;
 			}
-		this.viewer.showOtherObjects = b;
-		this.viewer.centralObject = b ? 0 : 1;
-		this.viewer.likeIfOnlyOne = !b;
-		this.input.swipeEnabled = b;
+		this.viewer.showOtherObjects = anyInTime;
+		this.viewer.centralObject = anyInTime ? 0 : 1;
+		this.viewer.likeIfOnlyOne = !anyInTime;
+		this.input.swipeEnabled = anyInTime;
 	}
 
 	public void setupExpansionMessage() {

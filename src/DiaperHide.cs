@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class DiaperHide : MonoBehaviour {
 	public GameObject diaper;
-	protected bool diaperHidden = true;
+	protected bool diaperShown = true;
 
 	/// <summary>
 	/// When hiding, the diaper's current visibility is remembered, so a diaper that was already off
@@ -10,7 +10,7 @@ public class DiaperHide : MonoBehaviour {
 	/// </summary>
 	public void showDiaper(bool show) {
 		if (!show)
-			this.diaperHidden = this.diaper.activeSelf;
-		this.diaper.SetActive(show && this.diaperHidden);
+			this.diaperShown = this.diaper.activeSelf;
+		this.diaper.SetActive(show && this.diaperShown);
 	}
 }

@@ -383,8 +383,8 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
             // Schedules the remaining n minigames so each still fits before the total time, with
             // its minimum spacing. Example: total 120, n 2, distance 5 gives a deadline of 110.
             var n = minigamesToDo - minigamesDone;
-            var ts = minigamesTotalTime - n * minigamesMinimumDistance;
-            var remaining = ts - minigamesTime;
+            var deadline = minigamesTotalTime - n * minigamesMinimumDistance;
+            var remaining = deadline - minigamesTime;
 
             // Per-frame chance is deltaTime over the time left, so a start becomes likelier as the
             // deadline nears. At or past the deadline, one starts for certain.
@@ -480,20 +480,20 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
 
             // A push of magnitude 1 on an axis counts as at the border. If speed is also capped,
             // the baby steers straight along the push.
-            bool anyBabyInfinity = (Mathf.Abs(target.x) >= 1 || Mathf.Abs(target.y) >= 1);
+            bool atBorder = (Mathf.Abs(target.x) >= 1 || Mathf.Abs(target.y) >= 1);
             direction.Normalize();
-            if (maxSpeed < 1 && anyBabyInfinity)
+            if (maxSpeed < 1 && atBorder)
             {
                 direction = target;
             }
-            else anyBabyInfinity = false;
+            else atBorder = false;
 
             angle = Vector2.SignedAngle(direction, Forward);
             { // curva
                 var curvatureAbs = Mathf.Abs(angle);
                 // Large turns keep the previous turn side so the baby does not flip left and right
                 // around 180 degrees. While still at a border, it keeps turning the same way.
-                if ((curvatureAbs >= angleForWhichMaintainsCurvature && !anyBabyInfinity) || (anyBabyInfinity && inBorders))
+                if ((curvatureAbs >= angleForWhichMaintainsCurvature && !atBorder) || (atBorder && inBorders))
                 {
                     angle = curvatureAbs * (leftCurvature ? -1 : 1);
                 }
@@ -502,7 +502,7 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
                     leftCurvature = Mathf.Sign(angle) < 0;
                 }
             }
-            inBorders = anyBabyInfinity;
+            inBorders = atBorder;
 
             speed = Mathf.Lerp(speed, Mathf.Clamp(randomSpeed, 0, (maxSpeed >= 0) ? maxSpeed : 0), Mathf.Lerp(changeRateAtZeroSpeed, changeRateAtMaxSpeed, speed) * Time.deltaTime);
 

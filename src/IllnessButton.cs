@@ -26,18 +26,18 @@ public class IllnessButton : AreaActionBase {
 	// Update is called once per frame
 	void Update () {
 		// Illness shows only on the day it arrives and until it is marked done.
-		bool should = this.objective.daysToIllness == 0 && !this.objective.done;
-		bool cure = should && this.objective.currentDisease < 0;
+		bool illness = this.objective.daysToIllness == 0 && !this.objective.done;
+		bool cure = illness && this.objective.currentDisease < 0;
 
 		if (this.characterBase == null) {
 			this.characterBase = SwapScene.GetScene().GetComponentInChildren<CharacterBase>();
 		}
 
 		// Buttons are switched only on change, or on the first frame to set their starting state.
-		if (should != this.withIllness || this.firstTime) {
-			this.normalButton.activate(!should);
-			this.illnessButton.activate(should);
-			this.withIllness = should;
+		if (illness != this.withIllness || this.firstTime) {
+			this.normalButton.activate(!illness);
+			this.illnessButton.activate(illness);
+			this.withIllness = illness;
 			this.firstTime = false;
 		}
 
@@ -46,7 +46,7 @@ public class IllnessButton : AreaActionBase {
 			this.withCure = cure;
 		}
 
-		if (should) {
+		if (illness) {
 			float progress = this.objective.progression;
 			// Progress counts only while the objective is the current one; reaching 1 ends the
 			// illness for good.
@@ -60,7 +60,7 @@ public class IllnessButton : AreaActionBase {
 		}
 
 		if (this.characterBase != null)
-			this.characterBase.setupIllness(should ? this.objective.curingDisease : -1);
+			this.characterBase.setupIllness(illness ? this.objective.curingDisease : -1);
 	}
 
 	public override void act () {

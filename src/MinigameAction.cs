@@ -83,9 +83,7 @@ public class MinigameAction : MonoBehaviour
 			if (currentAnimation != null) {
 				StopCoroutine (currentAnimation);
 			}
-			// Calls the parameterless iterator method, not MonoBehaviour.StartCoroutine, so it
-			// only builds the enumerator.
-			currentAnimation = StartCoroutine ();
+			currentAnimation = StartMinigame ();
 			// Also halts any Fade still running so two fades cannot fight over the factor.
 			StopAllCoroutines ();
 			StartCoroutine (currentAnimation);
@@ -101,7 +99,7 @@ public class MinigameAction : MonoBehaviour
 			if (currentAnimation != null) {
 				StopCoroutine (currentAnimation);
 			}
-			currentAnimation = StopCoroutine ();
+			currentAnimation = StopMinigame ();
 			// Also halts any Fade still running so two fades cannot fight over the factor.
 			StopAllCoroutines ();
 			StartCoroutine (currentAnimation);
@@ -111,7 +109,7 @@ public class MinigameAction : MonoBehaviour
 	/// <summary>
 	/// Everything between the two fades happens while the screen is fully covered.
 	/// </summary>
-	protected IEnumerator StartCoroutine ()
+	protected IEnumerator StartMinigame ()
 	{
 		yield return StartCoroutine ("Fade", true);
 		Setup (true);
@@ -126,7 +124,7 @@ public class MinigameAction : MonoBehaviour
 		yield return StartCoroutine ("Fade", false);
 	}
 
-	protected IEnumerator StopCoroutine ()
+	protected IEnumerator StopMinigame ()
 	{
 		yield return StartCoroutine ("Fade", true);
 		foreach (var i in bars) {

@@ -62,12 +62,12 @@ public class MovePram : MonoBehaviour
         get
         {
             Vector3 acc = Input.acceleration;
-            float negativeCount = acc.y;
+            float forwardTilt = acc.y;
             if (acc.z >= 0)
             {
                 // With acc.z at zero or above, the input is treated as -1, so y equals
                 // backMultiplier.
-                negativeCount = -1;
+                forwardTilt = -1;
             }
             // Computed on the first read only; later changes to tiltThreshold or backMultiplier
             // are ignored. A tiltThreshold of 1 divides by zero.
@@ -80,7 +80,7 @@ public class MovePram : MonoBehaviour
             Vector2 ret = new Vector2
                 (
                     maxSteeringAngle * Mathf.Clamp(acc.x * steerSensitivity, -1f, 1f),
-                    tiltThresholdAFactor * negativeCount + tiltThresholdBFactor
+                    tiltThresholdAFactor * forwardTilt + tiltThresholdBFactor
                 );
             return ret;
         }

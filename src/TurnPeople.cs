@@ -12,12 +12,12 @@ public class TurnPeople : MonoBehaviour
             // Left or Right with equal chance, because Random.Range excludes the upper bound.
             var rndDirezione = direzione[Random.Range(0, direzione.Length)];
 
-            ScalaHuman hitCollider =
+            ScalaHuman human =
                             other.gameObject.GetComponent<ScalaHuman>();
             // The hit flag makes each person turn only once, however often they enter.
-            if (!hitCollider.hit)
+            if (!human.hit)
             {
-                hitCollider.hit = true;
+                human.hit = true;
                 Animator animator =
                             other.gameObject.GetComponent<Animator>();
                 animator.SetTrigger(rndDirezione);
