@@ -210,8 +210,7 @@ public class FirstSteps : ExtendedMonoBehaviour, IBackStack
         get
         {
             var forward = box.transform.InverseTransformDirection(babyAnimator.transform.forward);
-            Vector2 res = new Vector2(forward.x, forward.z);
-            return res.normalized;
+            return new Vector2(forward.x, forward.z).normalized;
         }
     }
 

@@ -144,8 +144,7 @@ public abstract class FirstStepsMinigame : MonoBehaviour
         {
             // Shrinks the area by the item's scaled size so the whole item fits. Positions are
             // offset by the area's pivot.
-            var rectOverDim = new Rect(area.rect.center, area.rect.size - size);
-            placementArea = rectOverDim;
+            placementArea = new Rect(area.rect.center, area.rect.size - size);
         }
 
         return new Vector2((float)(r.NextDouble() - area.pivot.x) * placementArea.size.x + placementArea.xMin, (float)(r.NextDouble() - area.pivot.y) * placementArea.size.y + placementArea.yMin);

@@ -32,8 +32,7 @@ public class InstantiateBaby : ExtendedMonoBehaviour
         {
             return;
         }
-        GameObject babyInstantiated = Instantiate(baby.gameObject, transform);
-        babyInstance = babyInstantiated.GetComponent<Baby>();
+        babyInstance = Instantiate(baby.gameObject, transform).GetComponent<Baby>();
         // Roulette pick. With weights 1 and 3 (total 4), a roll of 2.5 passes the first (leaving
         // 1.5) and picks the second.
         double randomWeight = (r.NextDouble() * totalWeight);

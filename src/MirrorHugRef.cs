@@ -11,8 +11,7 @@ public class MirrorHugRef : MonoBehaviour
 
 	protected void update ()
 	{
-		Vector3 vec = targetReference.position;
-		Vector3 relativePos = vec - pointForMirroring.position;
+		Vector3 relativePos = targetReference.position - pointForMirroring.position;
 		// Example: target z 3 with mirror point z 1 gives relative 2, flipped to -2, final z -1.
 		relativePos.z = -relativePos.z;
 		transform.position = relativePos + pointForMirroring.position;

@@ -77,12 +77,11 @@ public class MovePram : MonoBehaviour
                 tiltThresholdBFactor = tiltThreshold * tiltThresholdAFactor;
                 tiltThresholdComputed = true;
             }
-            Vector2 ret = new Vector2
+            return new Vector2
                 (
                     maxSteeringAngle * Mathf.Clamp(acc.x * steerSensitivity, -1f, 1f),
                     tiltThresholdAFactor * forwardTilt + tiltThresholdBFactor
                 );
-            return ret;
         }
     }
     

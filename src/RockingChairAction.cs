@@ -134,8 +134,8 @@ public class RockingChairAction : MonoBehaviour
             coin.coin = shuffledCoins[i];
             // With min 1 and max 3, a random 0.25 gives a 1.5 second wait after the previous coin
             // ended.
-            coin.time = Mathf.Lerp(coinsWaitTimeMin, coinsWaitTimeMax, (float)shuffledTimes[i]);
-            coin.duration = Mathf.Lerp(coinsDurationTimeMin, coinsDurationTimeMax, (float)shuffledDurations[i]);
+            coin.time = Mathf.Lerp(coinsWaitTimeMin, coinsWaitTimeMax, shuffledTimes[i]);
+            coin.duration = Mathf.Lerp(coinsDurationTimeMin, coinsDurationTimeMax, shuffledDurations[i]);
             yield return coin;
         }
     }
