@@ -30,10 +30,10 @@ public class HideBaby : MonoBehaviour
             area.enabled = false;
         }
 
-        foreach (var area in GetComponentsInChildren<Collider>().Where(c => c.enabled))
+        foreach (var collider in GetComponentsInChildren<Collider>().Where(c => c.enabled))
         {
-            colliders.Add(area);
-            area.enabled = false;
+            colliders.Add(collider);
+            collider.enabled = false;
         }
     }
     private void OnDisable()
@@ -54,9 +54,9 @@ public class HideBaby : MonoBehaviour
             area.enabled = true;
         }
         dropAreas.Clear();
-        foreach (var area in colliders)
+        foreach (var collider in colliders)
         {
-            area.enabled = true;
+            collider.enabled = true;
         }
         colliders.Clear();
     }
