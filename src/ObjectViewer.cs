@@ -347,9 +347,7 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 	/// </summary>
 	protected void endingPosition(GameObject go) {
 		go.transform.localRotation = Quaternion.identity;
-		float x = 0;
-		float y = 0;
-		Vector3 s = new Vector3(x, y, expansionCamera.transform.localPosition.z + depth);
+		Vector3 s = new Vector3(0, 0, expansionCamera.transform.localPosition.z + depth);
 		go.transform.position = s;
 		go.transform.localScale = Vector3.one;
 		Vector2 ss = (Vector2)(expansionCamera.WorldToScreenPoint(go.GetComponent<BoxCollider>().bounds.max) - expansionCamera.WorldToScreenPoint(s)) * 2f;
@@ -823,7 +821,7 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 		if (permanentInputs.Length != 0) {
 			if (inputStack == null)
 				inputStack = SwapScene.GetScene().inputStack;
-			inputStack.disableInputs((List<InputObject>)null, true, false);
+			inputStack.disableInputs(null, true, false);
 		}
 		if (expansion && pages.Length > 0) {
 			foreach (var g in extraReceivers) {
@@ -1066,12 +1064,7 @@ public class ObjectViewer : ExtendedMonoBehaviour, IBackStack {
 		if (!expansion)
 			activateText(false);
 		if (expansion && permanentInputs.Length != 0) {
-			bool a = false;
-			a = permanentInputs.Any(o => o.autoIncludeBack);
-			InputStack stack = inputStack;
-			InputObject[] vals = permanentInputs;
-			bool b = a;
-			stack.disableInputs(vals, true, b);
+			inputStack.disableInputs(permanentInputs, true, permanentInputs.Any(o => o.autoIncludeBack));
 		}
 		if (!expansion)
 			StopCoroutine("goSetupMaterial");

@@ -60,7 +60,7 @@ public class TextMonitor : MonoBehaviour {
 	protected void Start() {
 		// Rescales both sizes by the real font size over startSize, e.g. font 36 with startSize 18
 		// doubles startSize and endSize.
-		float scale = (float)(textUI != null ? textUI.fontSize : text.fontSize) / startSize;
+		float scale = (textUI != null ? textUI.fontSize : text.fontSize) / startSize;
 		startSize *= scale;
 		endSize *= scale;
 		update(true);
