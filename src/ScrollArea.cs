@@ -19,13 +19,13 @@ public class ScrollArea : MonoBehaviour, IBeginDragHandler, IDragHandler {
     private int startingPoint;
     private float delta;
 
-    private KeyValuePair<RectTransform, float>[] commentedObjects;
+    private KeyValuePair<RectTransform, float>[] followingStartY;
     private float areaHeight;
 
     void Start() {
         verticalLayoutGroup = GetComponent<VerticalLayoutGroup>();
 
-        commentedObjects = followingObjects.Select(o => new KeyValuePair<RectTransform, float>(o, o.localPosition.y)).ToArray();
+        followingStartY = followingObjects.Select(o => new KeyValuePair<RectTransform, float>(o, o.localPosition.y)).ToArray();
     }
 
     public void OnBeginDrag(PointerEventData eventData) {
@@ -43,7 +43,7 @@ public class ScrollArea : MonoBehaviour, IBeginDragHandler, IDragHandler {
         // Padding stays between areaHeight - height, where the bottom is reached, and 0, the top.
         verticalLayoutGroup.padding.top = (int)Mathf.Clamp(startingPoint - delta, areaHeight - height, 0);
 
-        foreach (var obj in commentedObjects) {
+        foreach (var obj in followingStartY) {
             obj.Key.localPosition = new Vector3(obj.Key.localPosition.x, obj.Value - verticalLayoutGroup.padding.top, obj.Key.localPosition.z);
         }
 
