@@ -13,8 +13,7 @@ public class InfoStandardValue : InfoValue
 	/// </summary>
 	public override int computeValue(ObjectViewerInfo info)
 	{
-		Value type = valueType;
-		switch (type) {
+		switch (valueType) {
 		case Value.Total:
 			return info.totalObjects;
 		case Value.Max:
@@ -36,7 +35,7 @@ public class InfoStandardValue : InfoValue
 		case Value.HungryMax:
 			return (int)(info.feedCenter + info.feedHalfSize);
 		case Value.BuyQuantity:
-			return (int)(info.buyQuantity);
+			return info.buyQuantity;
 		case Value.ObjectiveParameter:
 			int ret;
 			// Uses defaultValue when the objective parameter text does not parse as an integer.

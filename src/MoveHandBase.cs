@@ -19,8 +19,7 @@ public abstract class MoveHandBase : MonoBehaviour {
 	public float waitAfterInputs = 0.2f;
 
 	protected Vector2 Get3DPosition(Camera camera, Vector3 position) {
-		Vector2 newPosition = RectTransformUtility.WorldToScreenPoint(camera, position);
-		return newPosition;
+		return RectTransformUtility.WorldToScreenPoint(camera, position);
 	}
 
 	/// <summary>
