@@ -55,9 +55,9 @@ public class HandBase : MonoBehaviour {
 			return this.transform.localEulerAngles.z;
 		}
 		set {
-			Vector3 hand = this.transform.localEulerAngles;
-			hand.z = value;
-			this.transform.localEulerAngles = hand;
+			Vector3 angles = this.transform.localEulerAngles;
+			angles.z = value;
+			this.transform.localEulerAngles = angles;
 		}
 	}
 

@@ -50,8 +50,8 @@ public class SlidesController : ExtendedMonoBehaviour, IBackStack {
             // two. The older one is destroyed first.
             if (previousSlide.sprite != null) { Destroy(previousSlide.sprite); }
             previousSlide.sprite = slide.sprite;
-            Texture2D tmp = Resources.Load<Texture2D>(currentSlides[currentPosition]);
-            slide.sprite = Sprite.Create(tmp, new Rect(0, 0, tmp.width, tmp.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = Resources.Load<Texture2D>(currentSlides[currentPosition]);
+            slide.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
         // back() takes this last-slide path without advancing or loading.
         slidesAnimator.SetBool(lastBoolean, Last || terminate);

@@ -16,7 +16,7 @@ public class VideoSlidesController : ExtendedMonoBehaviour, IBackStack {
 
     protected Animator slidesAnimator;
 
-    protected bool inGoingBack;
+    protected bool isGoingBack;
 
     protected virtual void Awake() {
         // Subscribes once. OnEnd relies on slidesAnimator, which is only set in Open.
@@ -35,7 +35,7 @@ public class VideoSlidesController : ExtendedMonoBehaviour, IBackStack {
         gameObject.SetActive(true);
 
         videoFrame.Load(video);
-        inGoingBack = false;
+        isGoingBack = false;
 
         // Clears hide and ended triggers left from an earlier viewing so the animator does not
         // leave the shown state at once.
@@ -53,7 +53,7 @@ public class VideoSlidesController : ExtendedMonoBehaviour, IBackStack {
     public void Close() {
         // When closing through back(), removeElement is skipped. The hide trigger plays the exit,
         // and the object stays active until Hide runs.
-        if (!inGoingBack) { BackStack.getBackStack().removeElement(this); }
+        if (!isGoingBack) { BackStack.getBackStack().removeElement(this); }
 
         slidesAnimator.SetTrigger(hideTrigger);
     }
@@ -145,8 +145,8 @@ public class VideoSlidesController : ExtendedMonoBehaviour, IBackStack {
 
     public bool back() {
         // A second back() returns false until Open clears the flag.
-        if (inGoingBack) { return false; }
-        inGoingBack = true;
+        if (isGoingBack) { return false; }
+        isGoingBack = true;
         Close();
         return true;
     }
