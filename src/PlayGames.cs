@@ -624,12 +624,12 @@ public class PlayGames : MonoBehaviour
             }
 
             if (p.playerId == userId) {
-                playerPosition = (long) p.rank;
+                playerPosition = p.rank;
                 doInsert = true;
             }
 
             if (doInsert)
-                currentLeaderboard[position] = new LeaderboardEntry((long)p.rank, p.formattedRank, p.displayName, p.formattedScore);
+                currentLeaderboard[position] = new LeaderboardEntry(p.rank, p.formattedRank, p.displayName, p.formattedScore);
         }
     }
 

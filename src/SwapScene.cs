@@ -560,7 +560,7 @@ public class SwapScene : ExtendedMonoBehaviour
     
     public static Destroyer GetDestroyer(Transform t = null)
     {
-        return GetScene((Transform)null).destroyer;
+        return GetScene(null).destroyer;
     }
 
     protected void babyAnimationEndedUp(string reference)
